@@ -97,7 +97,7 @@ public class Item : MonoBehaviour
           collisionInfo.gameObject.transform.parent.gameObject.networkView.RPC( "GetOnlineDamage"
                                                         , collisionInfo.gameObject.transform.parent.gameObject.networkView.owner
                                                         , new object[] { damage
-                                                                       , ( int ) StrangulationStrangler.DamageType.DAMAGE } );
+                                                                       , ( int ) Life.damageSource.OBJECT } );
 
           Vector3 vectorDistanceImpact = ( collisionInfo.gameObject.transform.position - collisionInfo.contacts[0].point );
           // Sign of the horizontal dot product with the victim's forward tells front from back

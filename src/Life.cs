@@ -239,7 +239,7 @@ public class Life : MonoBehaviour
 			{
 				// OBJECT damage reads as killed by humans on the server, any other kill on
 				// clients.
-				case (damageSource.OBJECT):     m_endScreenScript.SetType (Network.isServer ? EndScreen.EndScreenType.KilledByHumains : EndScreen.EndScreenType.KilledByWhatever); break;
+				case (damageSource.OBJECT):     m_endScreenScript.SetType (Network.isServer ? EndScreen.EndScreenType.KilledByVictims : EndScreen.EndScreenType.KilledByWhatever); break;
                 case (damageSource.STRANGLER):  m_endScreenScript.SetType (EndScreen.EndScreenType.Strangled); break;
 				case (damageSource.ENVIRONMENT):  m_endScreenScript.SetType (EndScreen.EndScreenType.Suicide); break;
 				
