@@ -61,6 +61,7 @@ public class movie_script : MonoBehaviour
 			m_CinematiqueMovie.Play();
 			// Language 0 picks the French voice and any other value the English one.
 			audio.PlayOneShot(menu_script.Language == 0 ? FrenchVoice : EnglishVoice);
+			_menu.GetComponent<subtitle_script>().enabled = true;
 			
 			// Restarting the shared video timer at zero keeps the subtitle timings aligned with
 			// the intro's start.
@@ -87,6 +88,8 @@ public class movie_script : MonoBehaviour
 				menu_script.m_bIsActivated = true;
 				Screen.showCursor = true;
 				m_bIsFirstPlaying = false;
+				_menu.GetComponent<subtitle_script>().Init();
+				_menu.GetComponent<subtitle_script>().enabled = false;
 				Destroy(gameObject);
                 _menu.musicSource.Play();
     		}

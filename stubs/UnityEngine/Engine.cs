@@ -71,7 +71,7 @@ namespace UnityEngine
 			GameObject go = obj as GameObject;
 			if (go != null)
 			{
-				foreach (Component c in go.AllInHierarchy()) DestroyNow(c);
+				foreach (Component c in go.AllInHierarchy()) if (!(c is Transform)) DestroyNow(c);
 				foreach (Transform child in go.transform.m_children.ToArray()) child.gameObject.m_destroyed = true;
 				if (go.transform.parent != null) go.transform.parent.m_children.Remove(go.transform);
 				go.m_destroyed = true;
