@@ -82,7 +82,7 @@ public static class MainMenu
 		room.m_returnSound = back;
 
 		menuObject.AddComponent<server>();
-		menuObject.AddComponent<udp_broadcast>();
+		menuObject.AddComponent<udp_broadcast>().strBroadcastAddress = Program.BroadcastAddress;
 		client menuClient = menuObject.AddComponent<client>();
 		Players.Assign(menuClient);
 		menuObject.AddComponent<subtitle_script>();

@@ -25,7 +25,7 @@ public class CollisionPickUp : MonoBehaviour {
 			if(m_collider.enabled && !Input.GetButton("Action")) {
 				m_collider.enabled = false;
 			}
-			else if(!m_collider.enabled && Input.GetAxis("Action") < 0.0F) {
+			else if(!m_collider.enabled && Input.GetAxis("Action") > 0.0F) {
 				m_collider.enabled = true;
 			}
 		}

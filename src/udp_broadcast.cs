@@ -15,6 +15,7 @@ public class udp_broadcast : MonoBehaviour
     }
 
     public int iDefBroadcastPort = 25002;
+    public string strBroadcastAddress = "255.255.255.255";
     /// <summary>
     /// Fields are joined with this token, so a game or player name containing it breaks parsing on
     /// receivers.
@@ -46,7 +47,7 @@ public class udp_broadcast : MonoBehaviour
             // per second.
             Byte[] sendBytes = System.Text.Encoding.ASCII.GetBytes(server.m_sttInfos.gameName + tDelimiter[0] + server.m_sttInfos.connectedPlayers + tDelimiter[0] + server.m_sttInfos.playerLimit + tDelimiter[0] + server.m_sttInfos.port + tDelimiter[0] + client.m_strPlayerName);
             
-            objUDPClient.Send(sendBytes, sendBytes.Length, new IPEndPoint(IPAddress.Broadcast, iDefBroadcastPort));
+            objUDPClient.Send(sendBytes, sendBytes.Length, new IPEndPoint(IPAddress.Parse(strBroadcastAddress), iDefBroadcastPort));
             fTimeLastMessageSent = fCurTime;
         }
         else if (currentState == enuState.Searching)
