@@ -107,6 +107,31 @@ public sealed class Peer : IDisposable
 		throw new Xunit.Sdk.XunitException("peer did not print \"" + text + "\" in " + seconds + " s:\n" + Output);
 	}
 
+	// What the next `screen` shows, without the level line.
+	public string Screen()
+	{
+		int mark = Mark;
+		Send("screen");
+		WaitFor("level ", 10, mark);
+		lock (m_lines)
+		{
+			var shown = new List<string>();
+			for (int i = mark; i < m_lines.Count && !m_lines[i].StartsWith("level "); i++) shown.Add(m_lines[i]);
+			return string.Join("\n", shown);
+		}
+	}
+
+	// Sends the lines and waits until the peer has applied them all.
+	public void Do(params string[] lines)
+	{
+		// An unknown command is answered once the ones before it are done.
+		string token = "sync-" + Guid.NewGuid().ToString("N");
+		int mark = Mark;
+		Send(lines);
+		Send(token);
+		WaitFor(token, 60, mark);
+	}
+
 	public void Dispose()
 	{
 		try { if (!m_process.HasExited) { Send("quit"); if (!m_process.WaitForExit(5000)) m_process.Kill(true); } } catch (Exception) { }
