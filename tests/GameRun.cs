@@ -71,10 +71,14 @@ public sealed class Peer : IDisposable
 	readonly List<string> m_lines = new List<string>();
 	public string Prefs;
 
-	public Peer(string prefs = null, params string[] args)
+	public Peer(string prefs = null, params string[] args) : this(null, prefs, args) { }
+
+	// With a network namespace, the start runs inside it (ip netns exec).
+	public Peer(string netns, string prefs, params string[] args)
 	{
 		Prefs = prefs ?? GameRun.NewPrefs();
-		var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+		var info = new ProcessStartInfo(netns == null ? "dotnet" : "ip") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+		if (netns != null) foreach (string a in new[] { "netns", "exec", netns, "dotnet" }) info.ArgumentList.Add(a);
 		foreach (string a in Command(args)) info.ArgumentList.Add(a);
 		m_process = Process.Start(info);
 		m_process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (m_lines) m_lines.Add(e.Data); };
