@@ -102,12 +102,3 @@ public static class MainMenu
 		sounds.startGameSound = Art.Clip("StartGame", 3f);
 	}
 }
-
-// The player prefabs that client.SpawnPlayer instantiates.
-public static class Players
-{
-	public static void Assign(client menuClient)
-	{
-		menuClient.m_youngs = new Transform[0];
-	}
-}

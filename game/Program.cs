@@ -54,6 +54,9 @@ public static class Program
 		}
 
 		Engine.RegisterLevel(0, MainMenu.Build);
+		Engine.RegisterLevel(1, Manor.Build);
+		foreach (GameObject prefab in Manor.NetworkPrefabs()) Engine.RegisterPrefab(prefab);
+		foreach (GameObject prefab in Players.All()) Engine.RegisterPrefab(prefab);
 		Application.LoadLevel(0);
 
 		var lines = new Queue<string>();

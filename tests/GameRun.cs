@@ -71,10 +71,12 @@ public sealed class Peer : IDisposable
 	readonly List<string> m_lines = new List<string>();
 	public string Prefs;
 
-	public Peer(string prefs = null, params string[] args) : this(null, prefs, args) { }
+	public Peer(string prefs = null, params string[] args) : this(args, prefs, null) { }
 
-	// With a network namespace, the start runs inside it (ip netns exec).
-	public Peer(string netns, string prefs, params string[] args)
+	// The start inside a network namespace (ip netns exec).
+	public static Peer Inside(string netns, string prefs, params string[] args) { return new Peer(args, prefs, netns); }
+
+	Peer(string[] args, string prefs, string netns)
 	{
 		Prefs = prefs ?? GameRun.NewPrefs();
 		var info = new ProcessStartInfo(netns == null ? "dotnet" : "ip") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };

@@ -47,8 +47,8 @@ public class LanTests
 	public void ALanGameIsAnnouncedListedJoinedAndDroppedWhenItsHostGoes()
 	{
 		using (var hosts = new TwoHosts())
-		using (Peer host = new Peer(hosts.A, NewPrefs("playVideo=0\n"), "--broadcast", TwoHosts.Broadcast, "--master", "127.0.0.1:9"),
-			client = new Peer(hosts.B, NewPrefs("playVideo=0\n"), "--master", "127.0.0.1:9"))
+		using (Peer host = Peer.Inside(hosts.A, NewPrefs("playVideo=0\n"), "--broadcast", TwoHosts.Broadcast, "--master", "127.0.0.1:9"),
+			client = Peer.Inside(hosts.B, NewPrefs("playVideo=0\n"), "--master", "127.0.0.1:9"))
 		{
 			host.Do("wait 0.2", "click Jouer", "type txtfGameName Cellar", "click Créer");
 			host.WaitFor("listening on port 25001");

@@ -71,8 +71,11 @@ namespace UnityEngine
 			GameObject go = obj as GameObject;
 			if (go != null)
 			{
-				foreach (Component c in go.AllInHierarchy()) if (!(c is Transform)) DestroyNow(c);
-				foreach (Transform child in go.transform.m_children.ToArray()) child.gameObject.m_destroyed = true;
+				foreach (Component c in go.AllInHierarchy())
+				{
+					if (!(c is Transform)) DestroyNow(c);
+					else if (c.gameObject != go) c.gameObject.m_destroyed = true;
+				}
 				if (go.transform.parent != null) go.transform.parent.m_children.Remove(go.transform);
 				go.m_destroyed = true;
 				return;

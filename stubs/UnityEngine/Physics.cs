@@ -47,12 +47,14 @@ namespace UnityEngine
 			get { return new Bounds(transform.position + center, new Vector3(radius * 2f, height, radius * 2f)); }
 		}
 
-		// Moves one axis at a time and stops an axis at the first solid collider it would enter.
+		// Moves one axis at a time and stops an axis at the first solid collider it would enter;
+		// resting against a collider is not being inside it.
 		public CollisionFlags Move(Vector3 motion)
 		{
 			CollisionFlags flags = CollisionFlags.None;
 			Vector3 start = transform.position;
 			if (!Live) { transform.position = start + motion; return flags; }
+			List<Collider> all = Physics.All();
 			for (int axis = 0; axis < 3; axis++)
 			{
 				Vector3 step = Vector3.zero;
@@ -61,11 +63,11 @@ namespace UnityEngine
 				Bounds from = bounds;
 				Bounds to = new Bounds(from.center + step, from.size);
 				float allowed = step[axis];
-				foreach (Collider c in Physics.All())
+				foreach (Collider c in all)
 				{
 					if (c == this || c.isTrigger || c.transform.IsChildOf(transform)) continue;
 					Bounds b = c.bounds;
-					if (!to.Intersects(b) || from.Intersects(b)) continue;
+					if (!Physics.Overlap(to, b) || Physics.Overlap(from, b)) continue;
 					float gap = step[axis] > 0f ? b.min[axis] - from.max[axis] : b.max[axis] - from.min[axis];
 					if (Mathf.Abs(gap) < Mathf.Abs(allowed)) allowed = gap;
 					flags |= axis == 1 ? (step[axis] < 0f ? CollisionFlags.Below : CollisionFlags.Above) : CollisionFlags.Sides;
@@ -167,6 +169,34 @@ namespace UnityEngine
 			return found;
 		}
 
+		const float Skin = 0.001f;
+		// Overlapping by more than a hair: touching faces do not count.
+		internal static bool Overlap(Bounds a, Bounds b)
+		{
+			for (int i = 0; i < 3; i++) if (a.min[i] >= b.max[i] - Skin || a.max[i] <= b.min[i] + Skin) return false;
+			return true;
+		}
+
+		// The share of the move at which a point going by move enters the box, or -1; a point on a
+		// face going into the box enters at once, one leaving or sliding along it does not.
+		static float Sweep(Vector3 p, Vector3 move, Bounds b)
+		{
+			float near = float.NegativeInfinity, far = float.PositiveInfinity;
+			for (int i = 0; i < 3; i++)
+			{
+				if (Mathf.Abs(move[i]) < 1e-9f)
+				{
+					if (p[i] <= b.min[i] + Skin || p[i] >= b.max[i] - Skin) return -1f;
+					continue;
+				}
+				float t1 = (b.min[i] - p[i]) / move[i], t2 = (b.max[i] - p[i]) / move[i];
+				near = Mathf.Max(near, Mathf.Min(t1, t2));
+				far = Mathf.Min(far, Mathf.Max(t1, t2));
+			}
+			if (near > far || far <= 1e-6f || near > 1f) return -1f;
+			return Mathf.Max(near, 0f);
+		}
+
 		static long Key(Collider a, Collider b) { return ((long)a.GetInstanceID() << 32) | (uint)b.GetInstanceID(); }
 
 		// One physics step: bodies move by velocity and gravity and stop on touching a solid
@@ -186,13 +216,11 @@ namespace UnityEngine
 				Collider hit = null;
 				foreach (Collider c in all)
 				{
-					if (c == own || c.isTrigger || c.transform.IsChildOf(body.transform) || body.m_touching.Contains(c)) continue;
+					if (c == own || c.isTrigger || c.transform.IsChildOf(body.transform) || Overlap(from, c.bounds)) continue;
 					Bounds b = c.bounds;
 					b.Expand(from.size);
-					if (b.Contains(from.center)) continue;
-					float d;
-					float len = move.magnitude;
-					if (len > 0f && b.IntersectRay(new Ray(from.center, move), out d) && d / len < t) { t = d / len; hit = c; }
+					float d = Sweep(from.center, move, b);
+					if (d >= 0f && d < t) { t = d; hit = c; }
 				}
 				body.transform.position += move * t;
 				var touching = new HashSet<Collider>();
@@ -205,8 +233,7 @@ namespace UnityEngine
 					if (!body.m_touching.Contains(c))
 					{
 						body.velocity = Vector3.zero;
-						Vector3 point = c.bounds.ClosestPoint(now.center);
-						var contact = new ContactPoint { point = point };
+						var contact = new ContactPoint { point = c.bounds.ClosestPoint(now.center) };
 						own.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = c, contacts = new[] { contact } }, SendMessageOptions.DontRequireReceiver);
 						c.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = own, contacts = new[] { contact } }, SendMessageOptions.DontRequireReceiver);
 					}

@@ -155,6 +155,7 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		[NonSerialized] Color[] m_pixels;
+		Texture2D() { }
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public void SetPixels(Color[] colors) { m_pixels = colors; }
 		public Color GetPixel(int x, int y) { return m_pixels != null && y * width + x < m_pixels.Length ? m_pixels[y * width + x] : Color.clear; }
@@ -167,6 +168,7 @@ namespace UnityEngine
 		public float duration;
 		public bool loop;
 		[NonSerialized] float m_start = -1f;
+		MovieTexture() { }
 		public MovieTexture(string name, float duration) { this.name = name; this.duration = duration; width = 1920; height = 1080; }
 		public bool isPlaying { get { return m_start >= 0f && (loop || Time.time < m_start + duration); } }
 		public void Play() { if (!isPlaying) { m_start = Time.time; Engine.Print("movie: " + name); } }
