@@ -50,7 +50,7 @@ public class Commands
 				case "press": Input.Press(rest); m_framesLeft = 2; break;
 				case "hold": Input.Hold(rest); break;
 				case "release": Input.Release(rest); break;
-				case "axis": Input.SetAxis(words[0], Number(words[1])); break;
+				case "axis": Input.SetAxis(rest.Substring(0, rest.LastIndexOf(' ')), Number(words[words.Length - 1])); break;
 				case "wait": m_waitLeft = Number(rest); break;
 				case "until":
 				{

@@ -18,7 +18,7 @@ public static class Program
 			UnityEngine.Debug.LogException(e);
 			return true;
 		});
-		return Run(args, Console.In, Console.Out, true);
+		return Run(args, Console.In, Console.Out);
 	}
 
 	// Settings that point the game at this machine, from the command line.
@@ -26,9 +26,49 @@ public static class Program
 	public static int MasterPort = 10002;
 	public static string BroadcastAddress = "127.0.0.1";
 
-	// Plays the game with the commands read from input; in real time at about 60 frames a second,
-	// or, for tests, as fast as it goes with the same fixed step.
-	public static int Run(string[] args, TextReader input, TextWriter output, bool realTime)
+	// Plays the game in real time, about 60 frames a second, with the commands read from input.
+	public static int Run(string[] args, TextReader input, TextWriter output)
+	{
+		Commands commands = Setup(args, output);
+		var lines = new Queue<string>();
+		bool ended = false;
+		var reader = new Thread(() =>
+		{
+			string l;
+			while ((l = input.ReadLine()) != null) lock (lines) lines.Enqueue(l);
+			lock (lines) ended = true;
+		}) { IsBackground = true };
+		reader.Start();
+
+		const float step = 1f / 60f;
+		var clock = Stopwatch.StartNew();
+		double next = 0;
+		while (!Engine.QuitRequested && commands.Failed == null)
+		{
+			if (!commands.Busy)
+			{
+				string line = null;
+				bool done;
+				lock (lines) { if (lines.Count > 0) line = lines.Dequeue(); done = ended && lines.Count == 0; }
+				if (line != null) commands.Apply(line);
+				else if (done) break;
+			}
+			Engine.Step(step);
+			commands.AfterFrame(step);
+			next += step;
+			double wait = next - clock.Elapsed.TotalSeconds;
+			if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
+			else if (wait < -0.5) next = clock.Elapsed.TotalSeconds;
+		}
+		Engine.Broadcast("OnApplicationQuit");
+		Network.Disconnect();
+		output.Flush();
+		return commands.Failed == null ? 0 : 1;
+	}
+
+	// Reads the settings, registers the levels and prefabs and loads level 0; the commands then
+	// apply the typed lines between frames.
+	public static Commands Setup(string[] args, TextWriter output)
 	{
 		string prefs = Path.Combine(Path.GetTempPath(), "game.prefs");
 		for (int i = 0; i + 1 < args.Length; i++)
@@ -58,44 +98,6 @@ public static class Program
 		foreach (GameObject prefab in Manor.NetworkPrefabs()) Engine.RegisterPrefab(prefab);
 		foreach (GameObject prefab in Players.All()) Engine.RegisterPrefab(prefab);
 		Application.LoadLevel(0);
-
-		var lines = new Queue<string>();
-		bool ended = false;
-		var reader = new Thread(() =>
-		{
-			string l;
-			while ((l = input.ReadLine()) != null) lock (lines) lines.Enqueue(l);
-			lock (lines) ended = true;
-		}) { IsBackground = true };
-		reader.Start();
-
-		const float step = 1f / 60f;
-		var clock = Stopwatch.StartNew();
-		double next = 0;
-		while (!Engine.QuitRequested && commands.Failed == null)
-		{
-			if (!commands.Busy)
-			{
-				string line = null;
-				bool done;
-				lock (lines) { if (lines.Count > 0) line = lines.Dequeue(); done = ended && lines.Count == 0; }
-				if (line != null) commands.Apply(line);
-				else if (done) break;
-				else if (!realTime) Thread.Sleep(1);
-			}
-			Engine.Step(step);
-			commands.AfterFrame(step);
-			if (realTime)
-			{
-				next += step;
-				double wait = next - clock.Elapsed.TotalSeconds;
-				if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
-				else if (wait < -0.5) next = clock.Elapsed.TotalSeconds;
-			}
-		}
-		Engine.Broadcast("OnApplicationQuit");
-		Network.Disconnect();
-		output.Flush();
-		return commands.Failed == null ? 0 : 1;
+		return commands;
 	}
 }

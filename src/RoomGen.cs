@@ -576,6 +576,8 @@ public class RoomGen : MonoBehaviour {
 					CHold.isStatic = true;
 				}
 				if(PlaceDoors){
+				// The server's own Random calls are undone after, so every peer keeps one sequence.
+				int iSeed = Random.seed;
 				// Doors are network objects, so only the server spawns them and sets their random
 				// open state.
 				if(Network.isServer){
@@ -621,6 +623,7 @@ public class RoomGen : MonoBehaviour {
 					}
 					
 				} // server if
+				Random.seed = iSeed;
 			} // place doors
 			}
 		}

@@ -21,7 +21,7 @@ public static class GameRun
 		System.Runtime.ExceptionServices.ExceptionHandling.SetUnhandledExceptionHandler(e => true);
 	}
 
-	class Fresh : AssemblyLoadContext
+	internal class Fresh : AssemblyLoadContext
 	{
 		protected override Assembly Load(AssemblyName name)
 		{
@@ -38,16 +38,13 @@ public static class GameRun
 		return path;
 	}
 
-	// Plays the script in a fresh copy of the game and returns what it printed.
+	// Plays the script in a fresh copy of the game, frames stepped without waiting, and returns
+	// what it printed.
 	public static string Play(string script, string prefs = null, params string[] args)
 	{
-		var all = new List<string> { "--prefs", prefs ?? NewPrefs() };
-		all.AddRange(args);
-		Assembly game = new Fresh().LoadFromAssemblyName(new AssemblyName("Game"));
-		MethodInfo run = game.GetType("Program").GetMethod("Run");
-		var output = new StringWriter();
-		run.Invoke(null, new object[] { all.ToArray(), new StringReader(script), output, false });
-		return output.ToString();
+		var game = new Session(prefs, args);
+		game.Do(script.Split('\n'));
+		return game.Output;
 	}
 
 	public static void Seen(string output, params string[] texts)
@@ -143,4 +140,133 @@ public sealed class Peer : IDisposable
 		try { if (!m_process.HasExited) { Send("quit"); if (!m_process.WaitForExit(5000)) m_process.Kill(true); } } catch (Exception) { }
 		m_process.Dispose();
 	}
+}
+
+// A start in this process, in a fresh load of the game (its statics start anew), whose frames the
+// test steps with a fixed delta; several sessions step together, so they can play over the network.
+public sealed class Session : IDisposable
+{
+	const float Step = 1f / 60f;
+	readonly Assembly m_engine;
+	readonly object m_commands;
+	readonly StringWriter m_output = new StringWriter();
+	readonly MethodInfo m_apply, m_after, m_step;
+	readonly PropertyInfo m_busy;
+	readonly FieldInfo m_failed;
+	public Session[] Others = new Session[0];
+
+	public Session(string prefs = null, params string[] args)
+	{
+		var all = new List<string> { "--prefs", prefs ?? GameRun.NewPrefs() };
+		all.AddRange(args);
+		var fresh = new GameRun.Fresh();
+		Assembly game = fresh.LoadFromAssemblyName(new AssemblyName("Game"));
+		m_engine = fresh.LoadFromAssemblyName(new AssemblyName("UnityEngine"));
+		m_commands = game.GetType("Program").GetMethod("Setup").Invoke(null, new object[] { all.ToArray(), m_output });
+		Type commands = m_commands.GetType();
+		m_apply = commands.GetMethod("Apply");
+		m_after = commands.GetMethod("AfterFrame");
+		m_busy = commands.GetProperty("Busy");
+		m_failed = commands.GetField("Failed");
+		m_step = m_engine.GetType("UnityEngine.Engine").GetMethod("Step");
+	}
+
+	public string Output { get { lock (m_output) return m_output.ToString(); } }
+	bool Quit { get { return (bool)m_engine.GetType("UnityEngine.Engine").GetField("QuitRequested").GetValue(null); } }
+
+	void Frame()
+	{
+		if (Quit) return;
+		m_step.Invoke(null, new object[] { Step });
+		m_after.Invoke(m_commands, new object[] { Step });
+	}
+
+	// Applies the lines one after the other, stepping this session and the others frame by frame.
+	public void Do(params string[] lines)
+	{
+		foreach (string line in lines)
+		{
+			if (Quit) return;
+			m_apply.Invoke(m_commands, new object[] { line });
+			do
+			{
+				Frame();
+				foreach (Session other in Others) other.Frame();
+				if (Others.Length > 0) Thread.Sleep(4);
+			}
+			while ((bool)m_busy.GetValue(m_commands) && !Quit);
+			object failed = m_failed.GetValue(m_commands);
+			if (failed != null) throw new Xunit.Sdk.XunitException("failed: " + failed + "\n" + Output);
+		}
+	}
+
+	// Steps until the text has been printed since the mark (a length of the output).
+	public void WaitFor(string text, int mark = 0, double seconds = 20)
+	{
+		for (int frames = 0; !Output.Substring(mark).Contains(text); frames++)
+		{
+			if (frames > seconds * 60) throw new Xunit.Sdk.XunitException("\"" + text + "\" not printed in:\n" + Output);
+			Do("wait 0.02");
+		}
+	}
+
+	public string Screen()
+	{
+		int mark = Output.Length;
+		Do("screen");
+		string shown = Output.Substring(mark);
+		return shown.Substring(0, shown.LastIndexOf("level "));
+	}
+
+	// The active objects of the scene whose name starts so, as "name (x, y, z)", read between frames.
+	public List<string> Objects(string prefix)
+	{
+		Type goType = m_engine.GetType("UnityEngine.GameObject");
+		var found = (Array)m_engine.GetType("UnityEngine.Object").GetMethod("FindObjectsOfType", new[] { typeof(Type) }).Invoke(null, new object[] { goType });
+		var list = new List<string>();
+		foreach (object go in found)
+		{
+			string name = (string)goType.GetProperty("name").GetValue(go);
+			if (!name.StartsWith(prefix)) continue;
+			object t = goType.GetProperty("transform").GetValue(go);
+			list.Add(name + " " + t.GetType().GetProperty("position").GetValue(t));
+		}
+		list.Sort(StringComparer.Ordinal);
+		return list;
+	}
+
+	// A field or property of a component of the object at that path (name/child/...), read between frames.
+	public object Value(string path, string component, string member)
+	{
+		Type goType = m_engine.GetType("UnityEngine.GameObject");
+		string[] parts = path.Split(new[] { '/' }, 2);
+		object go = goType.GetMethod("Find").Invoke(null, new object[] { parts[0] });
+		if (go == null) throw new Xunit.Sdk.XunitException("no object " + parts[0] + " in:\n" + string.Join("\n", Objects("")));
+		if (parts.Length > 1)
+		{
+			object t = goType.GetProperty("transform").GetValue(go);
+			t = t.GetType().GetMethod("Find").Invoke(t, new object[] { parts[1] });
+			go = t.GetType().GetProperty("gameObject").GetValue(t);
+		}
+		object c = goType.GetMethod("GetComponent", new[] { typeof(string) }).Invoke(go, new object[] { component });
+		const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+		for (Type k = c.GetType(); k != null; k = k.BaseType)
+		{
+			FieldInfo f = k.GetField(member, all | BindingFlags.DeclaredOnly);
+			if (f != null) return f.GetValue(c);
+			PropertyInfo p = k.GetProperty(member, all | BindingFlags.DeclaredOnly);
+			if (p != null) return p.GetValue(c);
+		}
+		throw new Xunit.Sdk.XunitException("no " + member + " on " + component);
+	}
+
+	// Quits as the start does, closing its sockets.
+	public void Dispose()
+	{
+		m_engine.GetType("UnityEngine.Engine").GetMethod("Broadcast").Invoke(null, new object[] { "OnApplicationQuit", null });
+		m_engine.GetType("UnityEngine.Network").GetMethod("Disconnect", Type.EmptyTypes).Invoke(null, null);
+	}
+
+	// Two sessions that step together.
+	public static void Pair(Session a, Session b) { a.Others = new[] { b }; b.Others = new[] { a }; }
 }
