@@ -267,6 +267,9 @@ public sealed class Session : IDisposable
 		m_engine.GetType("UnityEngine.Network").GetMethod("Disconnect", Type.EmptyTypes).Invoke(null, null);
 	}
 
-	// Two sessions that step together.
-	public static void Pair(Session a, Session b) { a.Others = new[] { b }; b.Others = new[] { a }; }
+	// Sessions that step together.
+	public static void Pair(params Session[] all)
+	{
+		foreach (Session s in all) s.Others = Array.FindAll(all, o => o != s);
+	}
 }

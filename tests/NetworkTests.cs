@@ -38,7 +38,16 @@ public sealed class MasterServerRun : IDisposable
 	}
 
 	public string Address { get { return "127.0.0.1:" + Port; } }
-	public void Dispose() { m_process.Kill(true); m_process.Dispose(); }
+
+	// The in-process games that use it are quit with it, so the next test finds the ports free.
+	public readonly System.Collections.Generic.List<Session> Sessions = new System.Collections.Generic.List<Session>();
+
+	public void Dispose()
+	{
+		foreach (Session s in Sessions) s.Dispose();
+		m_process.Kill(true);
+		m_process.Dispose();
+	}
 }
 
 public class NetworkTests

@@ -10,17 +10,24 @@ public class RoundTests
 	const string NoIntro = "playVideo=0\n";
 
 	// A host and a client in level 1, after the lobby's countdown.
-	public static Session[] Round(MasterServerRun master, int seed, string clientPrefs = NoIntro)
+	public static Session[] Round(MasterServerRun master, int seed, string clientPrefs = NoIntro, int clients = 1, params string[] inLobby)
 	{
-		var host = new Session(NewPrefs(NoIntro), "--master", master.Address);
-		var client = new Session(NewPrefs(clientPrefs), "--master", master.Address);
-		Session.Pair(host, client);
-		host.Do("wait 0.2", "click Jouer", "type txtfMapSeed " + seed, "click Source : LAN", "click Créer");
-		client.Do("wait 0.2", "click Jouer", "until [INTERNET] 10",  "click [INTERNET]", "click [INTERNET]", "until Vous avez rejoint la partie 10");
-		host.Do("until a rejoint la partie 10", "click Démarrer", "until level loaded: 1 10");
-		client.WaitFor("level loaded: 1");
-		client.Do("wait 1");
-		return new[] { host, client };
+		var all = new Session[clients + 1];
+		all[0] = new Session(NewPrefs(NoIntro), "--master", master.Address);
+		for (int i = 1; i <= clients; i++) all[i] = new Session(NewPrefs(clientPrefs), "--master", master.Address);
+		Session.Pair(all);
+		master.Sessions.AddRange(all);
+		Session host = all[0];
+		host.Do("wait 0.2", "click Jouer", "type txtfMaxPlayers " + (clients + 1), "type txtfMapSeed " + seed, "click Source : LAN", "click Créer");
+		for (int i = 1; i <= clients; i++)
+		{
+			all[i].Do("wait 0.2", "click Jouer", "until [INTERNET] 10", "click [INTERNET]", "click [INTERNET]", "until Vous avez rejoint la partie 10");
+			all[i].Do(inLobby);
+		}
+		host.Do("wait 1", "click Démarrer", "until level loaded: 1 10");
+		for (int i = 1; i <= clients; i++) all[i].WaitFor("level loaded: 1");
+		host.Do("wait 1");
+		return all;
 	}
 
 	static int Count(string text, string part) { return Regex.Matches(text, Regex.Escape(part)).Count; }
@@ -47,6 +54,192 @@ public class RoundTests
 			client.Dispose();
 			Session[] other = Round(master, 777);
 			Assert.NotEqual(one[0].Objects("Room"), other[0].Objects("Room"));
+		}
+	}
+}
+
+public class RoundJobTests
+{
+	const string NoIntro = "playVideo=0\n";
+
+	static Vector Where(Session s)
+	{
+		int mark = s.Output.Length;
+		s.Do("where");
+		Match m = Regex.Match(s.Output.Substring(mark), @"at \(([-\d.]+), ([-\d.]+), ([-\d.]+)\) heading (\d+) life ([\d.]+) key (\w+)");
+		Assert.True(m.Success, s.Output.Substring(mark));
+		return new Vector(float.Parse(m.Groups[1].Value), float.Parse(m.Groups[2].Value), float.Parse(m.Groups[3].Value), int.Parse(m.Groups[4].Value), m.Groups[6].Value == "yes");
+	}
+
+	public struct Vector
+	{
+		public float x, y, z; public int heading; public bool key;
+		public Vector(float x, float y, float z, int heading, bool key) { this.x = x; this.y = y; this.z = z; this.heading = heading; this.key = key; }
+		public override string ToString() { return "(" + x + ", " + y + ", " + z + ")"; }
+	}
+
+	static string Young(Session s) { return s.Objects("Young")[0].Split(' ')[0]; }
+
+	[Fact]
+	public void EachPeerSpawnsItsOwnPlayerAtASpawnerAndTheOtherSeesItMove()
+	{
+		using (var master = new MasterServerRun())
+		{
+			Session[] round = RoundTests.Round(master, 99, NoIntro + "MotionBlur=1\n", 1, "click #11");
+			Session host = round[0], client = round[1];
+			Assert.Equal("Young1(Clone)", Young(host));
+			Assert.Equal("Young1(Clone)", Young(client));
+			Assert.Equal("Player", host.Value("Strangler(Clone)", "Transform", "tag"));
+			Assert.Equal("Strangler", client.Value("Strangler(Clone)", "Transform", "tag"));
+			Assert.Equal("Player", client.Value("Young1(Clone)", "Transform", "tag"));
+			Assert.Equal(false, host.Value("Strangler(Clone)/FPCamera", "CameraMotionBlur", "enabled"));
+			Assert.Equal(true, client.Value("Young1(Clone)/FPCamera", "CameraMotionBlur", "enabled"));
+			Vector h = Where(host), c = Where(client);
+			string spawners = string.Join("\n", host.Objects("Spawner"));
+			Assert.Contains("(" + h.x.ToString("0.0") + ", 0.0, " + h.z.ToString("0.0") + ")", spawners);
+			Assert.Contains("(" + c.x.ToString("0.0") + ", 0.0, " + c.z.ToString("0.0") + ")", spawners);
+			Assert.NotEqual(h.x, c.x);
+			string before = host.Objects("Young1")[0];
+			client.Do("axis Vertical 1", "wait 0.5", "axis Vertical 0");
+			host.Do("wait 0.2");
+			Assert.NotEqual(before, host.Objects("Young1")[0]);
+			Assert.Equal(Where(client).z.ToString("0.0"), host.Objects("Young1")[0].Split(", ")[2].TrimEnd(')'));
+		}
+	}
+
+	[Fact]
+	public void MoreThanFourPlayersMakeTheManorLarger()
+	{
+		using (var master = new MasterServerRun())
+		{
+			float Widest(Session s)
+			{
+				float widest = 0f;
+				foreach (string o in s.Objects("CorridorGround")) widest = Math.Max(widest, float.Parse(o.Split('(')[2].Split(',')[0]));
+				return widest;
+			}
+			Session[] two = RoundTests.Round(master, 5, NoIntro, 1);
+			float small = Widest(two[0]);
+			foreach (Session s in two) s.Dispose();
+			Session[] five = RoundTests.Round(master, 5, NoIntro, 4);
+			Assert.True(Widest(five[0]) > small + 4f, Widest(five[0]) + " vs " + small);
+			Assert.Equal(five[0].Objects("Room"), five[4].Objects("Room"));
+		}
+	}
+
+	[Fact]
+	public void AxesMoveMouseTurnsLookBehindLampCrosshairRoomsAndLifeText()
+	{
+		using (var master = new MasterServerRun())
+		{
+			Session[] round = RoundTests.Round(master, 31, NoIntro, 1, "click #11");
+			Session host = round[0], client = round[1];
+			Vector start = Where(client);
+			client.Do("axis Vertical 1", "wait 0.5", "axis Vertical 0");
+			Vector moved = Where(client);
+			Assert.InRange(moved.z - start.z, 1.5f, 2.5f);
+			client.Do("axis Mouse X 2", "wait 0.1", "axis Mouse X 0");
+			Assert.InRange(Where(client).heading, 40, 80);
+			client.Do("hold LookBehind", "wait 0.1");
+			Assert.Equal(true, client.Value("Young1(Clone)/FPCamera/BehindCam", "Camera", "enabled"));
+			Assert.Equal(false, client.Value("Young1(Clone)/FPCamera", "Camera", "enabled"));
+			Assert.Contains("180", client.Value("Young1(Clone)/FPCamera/ShootPoint", "Transform", "localEulerAngles").ToString());
+			client.Do("release LookBehind", "wait 0.1");
+			Assert.Equal(true, client.Value("Young1(Clone)/FPCamera", "Camera", "enabled"));
+			Assert.DoesNotContain("180", client.Value("Young1(Clone)/FPCamera/ShootPoint", "Transform", "localEulerAngles").ToString());
+
+			int mark = client.Output.Length;
+			host.Do("press ToggleFlashlight", "wait 0.3");
+			Seen(host.Output, "sound: FlashlightOff");
+			client.WaitFor("sound: FlashlightOff", mark);
+			Assert.Equal(0f, client.Value("Strangler(Clone)/Frontale", "Light", "intensity"));
+			Seen(client.Screen(), "Texture \"Crosshair\"");
+
+			string far = null;
+			foreach (string room in client.Objects("Room"))
+				if (!room.StartsWith("RoomGen") && client.Value(room.Split(' ')[0], "roomDisplay", "rendered").Equals(false)) far = room;
+			Assert.NotNull(far);
+			string[] at = far.Substring(far.IndexOf('(') + 1).TrimEnd(')').Split(", ");
+			client.Do("goto " + at[0] + " 0.5 " + at[2], "wait 0.1");
+			Assert.Equal(true, client.Value(far.Split(' ')[0], "roomDisplay", "rendered"));
+			Assert.Equal("100", client.Value("Young1(Clone)/PV", "TextMesh", "text"));
+			Assert.Equal("130", host.Value("Strangler(Clone)/PV", "TextMesh", "text"));
+		}
+	}
+
+	[Fact]
+	public void ADeathIsCountedTheLastStranglerStandingWinsAndBothGoBackToTheLobby()
+	{
+		using (var master = new MasterServerRun())
+		{
+			Session[] round = RoundTests.Round(master, 8);
+			Session host = round[0], client = round[1];
+			host.Do("wait 5");
+			int mark = host.Output.Length, clientMark = client.Output.Length;
+			client.Do("hold k", "wait 0.1", "release k");
+			Seen(client.Output.Substring(clientMark), "sound: Death");
+			host.WaitFor("sound: StranglerVictory", mark);
+			Seen(host.Screen(), "Texture \"EndAllStrangled0\"");
+			Seen(client.Screen(), "Texture \"EndKilledByWhatever0\"");
+			Assert.Equal(1, host.Value("PlayersList", "PlayersList", "m_iDeadPlayers"));
+			host.WaitFor("level loaded: 0", mark);
+			client.WaitFor("level loaded: 0", clientMark);
+			host.Do("until Player a rejoint la partie 10");
+			client.Do("until Vous avez rejoint la partie 10");
+			master.WaitFor("registered: Panic Manor Game");
+			mark = host.Output.Length;
+			host.Do("wait 3.5", "click Démarrer");
+			host.WaitFor("level loaded: 1", mark);
+			client.WaitFor("level loaded: 1", clientMark + 1);
+		}
+	}
+
+	[Fact]
+	public void ADeadPlayerCyclesThroughTheSpectatorCameras()
+	{
+		using (var master = new MasterServerRun())
+		{
+			Session[] round = RoundTests.Round(master, 8);
+			Session client = round[1];
+			Assert.Equal(false, client.Value("SpectatorCam0", "Camera", "enabled"));
+			client.Do("press mouse0", "wait 0.1");
+			Assert.Equal(false, client.Value("SpectatorCam1", "Camera", "enabled"));
+			client.Do("hold k", "wait 0.1", "release k", "wait 0.2");
+			Assert.Equal(true, client.Value("SpectatorCam0", "Camera", "enabled"));
+			client.Do("press mouse0", "wait 0.1");
+			Assert.Equal(false, client.Value("SpectatorCam0", "Camera", "enabled"));
+			Assert.Equal(true, client.Value("SpectatorCam1", "Camera", "enabled"));
+		}
+	}
+
+	[Fact]
+	public void PauseOpensTheInGameMenuWhichFreezesResumesAsksBeforeQuittingAndGoesBackToMenu()
+	{
+		using (var master = new MasterServerRun())
+		{
+			Session[] round = RoundTests.Round(master, 8);
+			Session client = round[1];
+			client.Do("press Pause", "wait 0.1");
+			string menu = client.Screen();
+			Seen(menu, "Continuer", "Options", "Retour au menu", "Quitter");
+			Vector before = Where(client);
+			client.Do("axis Vertical 1", "wait 0.3", "axis Vertical 0");
+			Assert.Equal(before.ToString(), Where(client).ToString());
+			client.Do("press Pause", "wait 0.1");
+			Assert.DoesNotContain("Continuer", client.Screen());
+			client.Do("axis Vertical 1", "wait 0.3", "axis Vertical 0");
+			Assert.NotEqual(before.ToString(), Where(client).ToString());
+			client.Do("press Pause", "click Continuer", "wait 0.1");
+			Assert.DoesNotContain("Continuer", client.Screen());
+			client.Do("press Pause", "click Options");
+			string options = client.Screen();
+			Seen(options, "Jouabilité", "Vidéo", "Audio");
+			Assert.DoesNotContain("Langues", options);
+			client.Do("click Retour", "click Quitter");
+			Seen(client.Screen(), "Voulez-vous quitter le jeu ?", "Oui", "Non");
+			client.Do("click Non", "click Retour au menu", "wait 0.3");
+			Seen(client.Output, "level loaded: 0");
+			Seen(client.Screen(), "Button \"Jouer\"");
 		}
 	}
 }
