@@ -43,7 +43,8 @@ public static class GameRun
 	public static string Play(string script, string prefs = null, params string[] args)
 	{
 		var game = new Session(prefs, args);
-		game.Do(script.Split('\n'));
+		try { game.Do(script.Split('\n')); }
+		finally { game.Dispose(); }
 		return game.Output;
 	}
 

@@ -62,7 +62,7 @@ public class NetworkTests
 		host.Do("wait 0.2", "click Jouer", "type txtfGameName Manor", "click Source : LAN", "click Créer");
 		host.WaitFor("listening on port 25001");
 		master.WaitFor("registered: Manor");
-		client.Do("wait 0.2", "click Jouer", "until Manor 10", "click [INTERNET] Manor", "click [INTERNET] Manor");
+		client.Do("wait 0.2", "click Jouer", "until [INTERNET] Manor 10", "click [INTERNET] Manor", "click [INTERNET] Manor");
 		client.WaitFor("connected to 127.0.0.1:25001 as player 1");
 		host.WaitFor("player 1 joined");
 		client.Do("until Vous avez rejoint la partie 10");
@@ -118,7 +118,7 @@ public class NetworkTests
 			string lobby = host.Screen();
 			Seen(lobby, "\"0 / 3\"");
 			Assert.DoesNotContain("Avatar0", lobby);
-			client.Do("until Manor 10", "click [INTERNET] Manor", "click [INTERNET] Manor", "until Vous avez rejoint la partie 10");
+			client.Do("until [INTERNET] Manor 10", "click [INTERNET] Manor", "click [INTERNET] Manor", "until Vous avez rejoint la partie 10");
 			host.Send("quit");
 			client.WaitFor("disconnected from server");
 			client.Do("until Hôte déconnecté 10");
