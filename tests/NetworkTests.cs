@@ -147,4 +147,22 @@ public class NetworkTests
 			Assert.DoesNotContain("Attic", client.Screen());
 		}
 	}
+
+	[Fact]
+	public void AFullServerRefusesOneMoreWithItsOwnMessage()
+	{
+		using (var master = new MasterServerRun())
+		{
+			var all = new Session[5];
+			for (int i = 0; i < all.Length; i++) all[i] = new Session(NewPrefs(NoIntro), "--master", master.Address);
+			Session.Pair(all);
+			master.Sessions.AddRange(all);
+			all[0].Do("wait 0.2", "click Jouer", "click Source : LAN", "click Créer");
+			for (int i = 1; i < all.Length; i++)
+				all[i].Do("wait 0.2", "click Jouer", "until [INTERNET] 10", "click [INTERNET]", "click [INTERNET]", "wait 1");
+			for (int i = 1; i < 4; i++) Seen(all[i].Output, "connected to 127.0.0.1:25001 as player " + i);
+			Seen(all[4].Output, "failed to connect: TooManyConnectedPlayers");
+			Seen(all[4].Screen(), "Serveur plein.");
+		}
+	}
 }

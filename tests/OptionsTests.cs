@@ -49,6 +49,8 @@ public class OptionsTests
 		string room = Screen(output, "sound: ButtonReturn\nsound: ButtonReturn\nsound: ButtonOK\n");
 		Seen(room, "Join game", "Create game", "Game name", "Max players", "Nickname :", "Back");
 		Seen(File.ReadAllText(prefs), "Language=1", "Subtitles=1");
+		string lobby = Play("wait 0.1\nclick Play\nclick Create\nscreen\n", prefs);
+		Seen(lobby, "You created a server", "Button \"Start\"", "Label \"Nickname :\"", "Button \"Back\"");
 	}
 
 	[Fact]
