@@ -77,4 +77,23 @@ public class OptionsTests
 		string end = After(cinematic, "\nlevel 0");
 		Seen(end, "sound: MusicMenu", "Button \"Cinématique\"");
 	}
+
+	[Fact]
+	public void SensitivityKeepsItsOffsetAndTheIntroChoiceDecidesTheNextStart()
+	{
+		string prefs = NewPrefs(NoIntro);
+		Play("wait 0.1\nclick Options\nclick Jouabilité\nslide #4 7.4\nclick Cinématique d'intro : Désactiver\nclick Appliquer\n", prefs);
+		Seen(File.ReadAllText(prefs), "Sensitivity=8", "playVideo=1");
+		Seen(Play("wait 0.1\nscreen\n", prefs), "movie: Logo");
+	}
+
+	[Fact]
+	public void ServerRoomCutsLongNamesAndRefusesSeedsOutOfRange()
+	{
+		string output = Play("wait 0.1\nclick Jouer\ntype txtfGameName A name far too long for the field\ntype txtfMapSeed 20000000\nscreen\ntype txtfMapSeed 12ab\ntype txtfMapSeed 0\nscreen\n", NewPrefs(NoIntro));
+		string[] screens = output.Split("\nlevel 0");
+		Assert.Contains("TextField \"A name far too long \"", screens[0]);
+		Assert.Contains("TextField \"123456\" style=textfield name=txtfMapSeed", screens[0]);
+		Assert.Contains("TextField \"0\" style=textfield name=txtfMapSeed", screens[1]);
+	}
 }
