@@ -63,7 +63,7 @@ static class Program
                     if (f[0] == "REGISTER" && f.Length == 7
                         && int.TryParse(f[4], out int gamePort) && int.TryParse(f[5], out int players) && int.TryParse(f[6], out int limit))
                     {
-                        string type = Unescape(f[1]), name = Unescape(f[2]), comment = Unescape(f[3]);
+                        string type = Wire.Unescape(f[1]), name = Wire.Unescape(f[2]), comment = Wire.Unescape(f[3]);
                         lock (Lock)
                         {
                             if (game != null && (game.Type != type || game.Name != name || game.Port != gamePort)) { Drop(game); game = null; }
@@ -76,9 +76,9 @@ static class Program
                             if (isNew)
                             {
                                 Games.Add(game);
-                                Console.WriteLine("registered: " + Escape(name) + " (" + Escape(type) + ") at " + game.Ip + ":" + gamePort + " players " + players + "/" + limit);
+                                Console.WriteLine("registered: " + Wire.Escape(name) + " (" + Wire.Escape(type) + ") at " + game.Ip + ":" + gamePort + " players " + players + "/" + limit);
                             }
-                            else if (changed) Console.WriteLine("updated: " + Escape(name) + " (" + Escape(type) + ") players " + players + "/" + limit);
+                            else if (changed) Console.WriteLine("updated: " + Wire.Escape(name) + " (" + Wire.Escape(type) + ") players " + players + "/" + limit);
                         }
                     }
                     else if (f[0] == "UNREGISTER")
@@ -87,7 +87,7 @@ static class Program
                     }
                     else if (f[0] == "LIST" && f.Length == 2)
                     {
-                        string type = Unescape(f[1]);
+                        string type = Wire.Unescape(f[1]);
                         var sb = new StringBuilder();
                         int n = 0;
                         lock (Lock)
@@ -96,7 +96,7 @@ static class Program
                             {
                                 if (g.Type != type) continue;
                                 n++;
-                                sb.Append("GAME\t").Append(Escape(g.Type)).Append('\t').Append(Escape(g.Name)).Append('\t').Append(Escape(g.Comment))
+                                sb.Append("GAME\t").Append(Wire.Escape(g.Type)).Append('\t').Append(Wire.Escape(g.Name)).Append('\t').Append(Wire.Escape(g.Comment))
                                   .Append('\t').Append(g.Ip).Append('\t').Append(g.Port).Append('\t').Append(g.Players).Append('\t').Append(g.Limit).Append('\n');
                             }
                         }
@@ -117,25 +117,6 @@ static class Program
 
     static void Drop(Game g)
     {
-        if (Games.Remove(g)) Console.WriteLine("unregistered: " + Escape(g.Name) + " (" + Escape(g.Type) + ") at " + g.Ip + ":" + g.Port);
-    }
-
-    static string Escape(string s)
-    {
-        if (s == null) return "";
-        return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-    }
-
-    static string Unescape(string s)
-    {
-        var sb = new StringBuilder(s.Length);
-        for (int i = 0; i < s.Length; i++)
-        {
-            char c = s[i];
-            if (c != '\\' || i + 1 == s.Length) { sb.Append(c); continue; }
-            char e = s[++i];
-            sb.Append(e == 't' ? '\t' : e == 'n' ? '\n' : e == 'r' ? '\r' : e);
-        }
-        return sb.ToString();
+        if (Games.Remove(g)) Console.WriteLine("unregistered: " + Wire.Escape(g.Name) + " (" + Wire.Escape(g.Type) + ") at " + g.Ip + ":" + g.Port);
     }
 }

@@ -95,7 +95,7 @@ namespace UnityEngine
                     using (var writer = new StreamWriter(stream, Utf8) { NewLine = "\n" })
                     {
                         client.ReceiveTimeout = ConnectTimeoutMs;
-                        writer.Write("LIST\t" + Escape(gameTypeName) + "\n");
+                        writer.Write("LIST\t" + Wire.Escape(gameTypeName) + "\n");
                         writer.Flush();
                         string[] head = (reader.ReadLine() ?? "").Split('\t');
                         if (head[0] != "GAMES" || head.Length != 2) throw new IOException("bad answer");
@@ -106,7 +106,7 @@ namespace UnityEngine
                             if (f[0] != "GAME" || f.Length != 8) throw new IOException("bad answer");
                             list.Add(new HostData
                             {
-                                gameType = Unescape(f[1]), gameName = Unescape(f[2]), comment = Unescape(f[3]),
+                                gameType = Wire.Unescape(f[1]), gameName = Wire.Unescape(f[2]), comment = Wire.Unescape(f[3]),
                                 ip = new[] { f[4] }, port = int.Parse(f[5]), connectedPlayers = int.Parse(f[6]), playerLimit = int.Parse(f[7]),
                                 guid = ""
                             });
@@ -168,7 +168,7 @@ namespace UnityEngine
                     {
                         try
                         {
-                            regWriter.Write("REGISTER\t" + Escape(regType) + "\t" + Escape(regName) + "\t" + Escape(regComment) + "\t"
+                            regWriter.Write("REGISTER\t" + Wire.Escape(regType) + "\t" + Wire.Escape(regName) + "\t" + Wire.Escape(regComment) + "\t"
                                 + Network.ServerPort + "\t" + players + "\t" + limit + "\n");
                             regWriter.Flush();
                             sentPlayers = players;
@@ -279,25 +279,6 @@ namespace UnityEngine
         {
             if (e is AggregateException a && a.InnerException != null) e = a.InnerException;
             return e.Message;
-        }
-
-        static string Escape(string s)
-        {
-            if (s == null) return "";
-            return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-        }
-
-        static string Unescape(string s)
-        {
-            var sb = new StringBuilder(s.Length);
-            for (int i = 0; i < s.Length; i++)
-            {
-                char c = s[i];
-                if (c != '\\' || i + 1 == s.Length) { sb.Append(c); continue; }
-                char e = s[++i];
-                sb.Append(e == 't' ? '\t' : e == 'n' ? '\n' : e == 'r' ? '\r' : e);
-            }
-            return sb.ToString();
         }
     }
 }
