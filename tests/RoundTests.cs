@@ -100,7 +100,9 @@ public class RoundJobTests
 			Assert.Contains("(" + c.x.ToString("0.0") + ", 0.0, " + c.z.ToString("0.0") + ")", spawners);
 			Assert.NotEqual(h.x, c.x);
 			string before = host.Objects("Young1")[0];
-			client.Do("axis Vertical 1", "wait 0.5", "axis Vertical 0");
+			client.Do("axis Vertical 1", "wait 0.5");
+			Assert.True((float)host.Value("Young1(Clone)", "AnimationYoung", "speed") > 1f);
+			client.Do("axis Vertical 0");
 			host.Do("wait 0.2");
 			Assert.NotEqual(before, host.Objects("Young1")[0]);
 			Assert.Equal(Where(client).z.ToString("0.0"), host.Objects("Young1")[0].Split(", ")[2].TrimEnd(')'));
@@ -178,6 +180,7 @@ public class RoundJobTests
 			int mark = host.Output.Length, clientMark = client.Output.Length;
 			client.Do("hold k", "wait 0.1", "release k");
 			Seen(client.Output.Substring(clientMark), "sound: Death");
+			Assert.Equal("0", client.Value(Young(client) + "/PV", "TextMesh", "text"));
 			host.WaitFor("sound: StranglerVictory", mark);
 			Seen(host.Screen(), "Texture \"EndAllStrangled0\"");
 			Seen(client.Screen(), "Texture \"EndKilledByWhatever0\"");
