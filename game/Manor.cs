@@ -41,9 +41,9 @@ public static class Manor
 		return hud;
 	}
 
-	static GameObject Floor(string name, float width, float depth, string layer)
+	static GameObject Floor(string name, float width, float depth, string layer, string tag = "Untagged")
 	{
-		var go = new GameObject(name) { layer = Layer(layer) };
+		var go = new GameObject(name) { layer = Layer(layer), tag = tag };
 		Box(go, new Vector3(width, 1f, depth), new Vector3(0f, -0.5f, 0f));
 		return go;
 	}
@@ -101,10 +101,15 @@ public static class Manor
 		return e;
 	}
 
-	// A room centred on its prefab's origin, with the anchors the placement scripts fill on the server.
-	static RoomGen.Rooms Room(string name, int width, int depth, params RoomGen.Entrance[] doors)
+	static RoomGen.Rooms Room(string name, int width, int depth, params RoomGen.Entrance[] doors) { return Room(name, width, depth, null, doors); }
+
+	// A room centred on its prefab's origin, with the anchors the placement scripts fill on the
+	// server. A floor the footsteps tell apart (tagged Carpet or Marble) is a child, the room itself
+	// being tagged for the occlusion; corridors are carpeted, other rooms wooden (untagged).
+	static RoomGen.Rooms Room(string name, int width, int depth, string floor, params RoomGen.Entrance[] doors)
 	{
-		GameObject room = Floor(name, 4 * width, 4 * depth, "Room");
+		GameObject room = floor == null ? Floor(name, 4 * width, 4 * depth, "Room") : new GameObject(name) { layer = Layer("Room") };
+		if (floor != null) Floor("Floor", 4 * width, 4 * depth, "Room", floor).transform.parent = room.transform;
 		room.tag = "Occlusion";
 		room.AddComponent<MeshRenderer>();
 		room.AddComponent<roomDisplay>();
@@ -194,8 +199,8 @@ public static class Manor
 				new doorSound { soundName = "Open", sound = new[] { Art.Clip("DoorOpen1"), Art.Clip("DoorOpen2") } },
 				new doorSound { soundName = "Close", sound = new[] { Art.Clip("DoorClose1"), Art.Clip("DoorClose2") } },
 			};
-			s_ground = Floor("CorridorGround", 4f, 4f, "Corridor");
-			s_alt = Floor("CorridorAlt", 4f, 4f, "Corridor");
+			s_ground = Floor("CorridorGround", 4f, 4f, "Corridor", "Carpet");
+			s_alt = Floor("CorridorAlt", 4f, 4f, "Corridor", "Carpet");
 			s_placard = new GameObject("Placard");
 
 			// One piece for each way and door nibble pair up to a quarter turn: each side of a corridor
@@ -209,7 +214,7 @@ public static class Manor
 				for (int s = 0, n = sides; s < 4; s++, n /= 3)
 					if (n % 3 == 1) way |= 1 << s; else if (n % 3 == 2) door |= 16 << s;
 				if (covered[way | door]) continue;
-				corridors.Add(new RoomGen.Corridors { Corridor = Floor("Corridor" + (way | door), 4f, 4f, "Corridor"), WayNibble = way, DoorNibble = door });
+				corridors.Add(new RoomGen.Corridors { Corridor = Floor("Corridor" + (way | door), 4f, 4f, "Corridor", "Carpet"), WayNibble = way, DoorNibble = door });
 				for (int turn = 0; turn < 4; turn++)
 				{
 					covered[way | door] = true;
@@ -238,10 +243,10 @@ public static class Manor
 			Ambience(s_rooms[1].Room, "DeadBody", new Vector3(0f, 0.3f, 1f));
 			Ambience(s_rooms[4].Room, "TV", new Vector3(4f, 1f, 2f));
 
-			// The hall, against the south edge, where the players start and the exit is: PlaceHall
-			// spawns its two own doors 16 units either side of its centre and 10 units south, out of
-			// this smaller hall.
-			s_hall = Room("Hall", 4, 2, Door(0, 1, false), Door(3, 1, false), Door(1, 1, true));
+			// The hall, marble-floored, against the south edge, where the players start and the exit
+			// is: PlaceHall spawns its two own doors 16 units either side of its centre and 10 units
+			// south, out of this smaller hall.
+			s_hall = Room("Hall", 4, 2, "Marble", Door(0, 1, false), Door(3, 1, false), Door(1, 1, true));
 			GameObject hall = s_hall.Room;
 			for (int i = 0; i < 4; i++) Child(hall, "Spawner" + i, new Vector3(-6f + 4f * i, 0f, 1f), "Spawner");
 			GameObject exit = Child(hall, "Exit", new Vector3(0f, 0f, -3.5f), "Exit");

@@ -44,7 +44,7 @@ public class CollisionPickUp : MonoBehaviour {
 					script.PickKey();
 				}
 			}
-			else {
+			else if(transform.parent.gameObject.networkView.isMine) {
 				m_inventory.AddItem (collisionInfo.gameObject);
 			}
 		}

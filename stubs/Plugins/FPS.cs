@@ -96,9 +96,11 @@ public class vp_FPController : vp_Component
 		m_velocity = moved / Time.deltaTime;
 		if ((flags & CollisionFlags.Sides) != 0)
 		{
-			// A head-on hit keeps only the wall's bounce; a grazing one keeps nearly all the force.
-			Vector2 want = new Vector2(motion.x, motion.z), lost = want - new Vector2(moved.x, moved.z);
-			float share = want.magnitude > 0f ? Mathf.Clamp01(lost.magnitude / want.magnitude) : 0f;
+			// The share of the move that went into the wall, from the axes it stopped: a head-on hit
+			// keeps only the wall's bounce, a grazing one keeps nearly all the force.
+			Vector2 want = new Vector2(motion.x, motion.z);
+			Vector2 into = new Vector2(Mathf.Abs(moved.x - motion.x) > 1e-4f ? motion.x : 0f, Mathf.Abs(moved.z - motion.z) > 1e-4f ? motion.z : 0f);
+			float share = want.magnitude > 0f ? Mathf.Clamp01(into.magnitude / want.magnitude) : 0f;
 			m_velocity = wish;
 			SendMessage("CheckWallCollisions", 1f - (1f - PhysicsWallBounce) * share, SendMessageOptions.DontRequireReceiver);
 			m_velocity = moved / Time.deltaTime;

@@ -146,27 +146,44 @@ namespace UnityEngine
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(origin, direction, out hitInfo, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Raycast(origin, direction, out h, distance, DefaultRaycastLayers); }
 		// Nearest collider on the ray within reach, on a layer of the mask, leaving out those the
-		// ray starts in.
+		// ray starts inside; a ray that starts on a face and goes into the box hits it at once.
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
-			var ray = new Ray(origin, direction);
+			Vector3 dir = direction.normalized;
 			float best = distance;
 			bool found = false;
 			foreach (Collider c in All())
 			{
 				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-				Bounds b = c.bounds;
-				if (b.Contains(origin)) continue;
-				float d;
-				if (b.IntersectRay(ray, out d) && d <= best)
+				float d = Enter(origin, dir, c.bounds);
+				if (d >= 0f && d <= best)
 				{
 					best = d;
 					found = true;
-					hitInfo = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = -ray.direction };
+					hitInfo = new RaycastHit { collider = c, distance = d, point = origin + dir * d, normal = -dir };
 				}
 			}
 			return found;
+		}
+
+		// How far along the ray it enters the box, or -1 if it misses it or starts inside it.
+		static float Enter(Vector3 o, Vector3 d, Bounds b)
+		{
+			float near = float.NegativeInfinity, far = float.PositiveInfinity;
+			for (int i = 0; i < 3; i++)
+			{
+				if (Mathf.Abs(d[i]) < 1e-8f)
+				{
+					if (o[i] < b.min[i] || o[i] > b.max[i]) return -1f;
+					continue;
+				}
+				float t1 = (b.min[i] - o[i]) / d[i], t2 = (b.max[i] - o[i]) / d[i];
+				near = Mathf.Max(near, Mathf.Min(t1, t2));
+				far = Mathf.Min(far, Mathf.Max(t1, t2));
+			}
+			if (near > far || far <= Skin || near < -Skin) return -1f;
+			return Mathf.Max(near, 0f);
 		}
 
 		const float Skin = 0.001f;
@@ -197,6 +214,20 @@ namespace UnityEngine
 			return Mathf.Max(near, 0f);
 		}
 
+		// Whether the move takes the box further into the one it overlaps, along the axis of least
+		// overlap (the way out).
+		static bool Deeper(Bounds a, Vector3 move, Bounds b)
+		{
+			int axis = 0;
+			float least = float.PositiveInfinity;
+			for (int i = 0; i < 3; i++)
+			{
+				float depth = Mathf.Min(a.max[i] - b.min[i], b.max[i] - a.min[i]);
+				if (depth < least) { least = depth; axis = i; }
+			}
+			return b.center[axis] < a.center[axis] ? move[axis] < 0f : move[axis] > 0f;
+		}
+
 		static long Key(Collider a, Collider b) { return ((long)a.GetInstanceID() << 32) | (uint)b.GetInstanceID(); }
 
 		// One physics step: bodies move by velocity and gravity and stop on touching a solid
@@ -216,8 +247,15 @@ namespace UnityEngine
 				Collider hit = null;
 				foreach (Collider c in all)
 				{
-					if (c == own || c.isTrigger || c.transform.IsChildOf(body.transform) || Overlap(from, c.bounds)) continue;
+					if (c == own || c.isTrigger || c.transform.IsChildOf(body.transform)) continue;
 					Bounds b = c.bounds;
+					// A body that starts inside a collider (a key dropped at a player's feet, half in
+					// the floor) stops rather than sink deeper into it, and may leave it.
+					if (Overlap(from, b))
+					{
+						if (Deeper(from, move, b)) { t = 0f; hit = c; }
+						continue;
+					}
 					b.Expand(from.size);
 					float d = Sweep(from.center, move, b);
 					if (d >= 0f && d < t) { t = d; hit = c; }
