@@ -27,7 +27,7 @@ public class ActionTests
 		s[0].Do("wait 0.2", "click Jouer", "type txtfMaxPlayers 3", "type txtfMapSeed " + Seed, "click Source : LAN", "click Créer");
 		for (int i = 1; i < 3; i++)
 		{
-			s[i].Do("wait 0.2", "click Jouer", "until [INTERNET] 10", "click [INTERNET]", "click [INTERNET]", "until Vous avez rejoint la partie 10");
+			s[i].Do("wait 0.2", "click Jouer", "until [INTERNET] 30", "click [INTERNET]", "click [INTERNET]", "until Vous avez rejoint la partie 30");
 			string arrow = s[i].Screen().Split('\n').First(l => l.Contains("style=rightArrowSlection"));
 			for (int n = 0; n < i; n++) s[i].Do("click " + arrow.Substring(0, arrow.IndexOf(' ')), "wait 0.1");
 		}

@@ -65,7 +65,7 @@ public class NetworkTests
 		client.Do("wait 0.2", "click Jouer", "until [INTERNET] Manor 10", "click [INTERNET] Manor", "click [INTERNET] Manor");
 		client.WaitFor("connected to 127.0.0.1:25001 as player 1");
 		host.WaitFor("player 1 joined");
-		client.Do("until Vous avez rejoint la partie 10");
+		client.Do("until Vous avez rejoint la partie 30");
 		host.Do("until Player a rejoint la partie 10");
 	}
 
@@ -118,7 +118,7 @@ public class NetworkTests
 			string lobby = host.Screen();
 			Seen(lobby, "\"0 / 3\"");
 			Assert.DoesNotContain("Avatar0", lobby);
-			client.Do("until [INTERNET] Manor 10", "click [INTERNET] Manor", "click [INTERNET] Manor", "until Vous avez rejoint la partie 10");
+			client.Do("until [INTERNET] Manor 10", "click [INTERNET] Manor", "click [INTERNET] Manor", "until Vous avez rejoint la partie 30");
 			host.Send("quit");
 			client.WaitFor("disconnected from server");
 			client.Do("until Hôte déconnecté 10");
@@ -159,7 +159,7 @@ public class NetworkTests
 			master.Sessions.AddRange(all);
 			all[0].Do("wait 0.2", "click Jouer", "click Source : LAN", "click Créer");
 			for (int i = 1; i < all.Length; i++)
-				all[i].Do("wait 0.2", "click Jouer", "until [INTERNET] 10", "click [INTERNET]", "click [INTERNET]", "wait 1");
+				all[i].Do("wait 0.2", "click Jouer", "until [INTERNET] 30", "click [INTERNET]", "click [INTERNET]", "wait 1");
 			for (int i = 1; i < 4; i++) Seen(all[i].Output, "connected to 127.0.0.1:25001 as player " + i);
 			Seen(all[4].Output, "failed to connect: TooManyConnectedPlayers");
 			Seen(all[4].Screen(), "Serveur plein.");

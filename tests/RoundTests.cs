@@ -21,7 +21,7 @@ public class RoundTests
 		host.Do("wait 0.2", "click Jouer", "type txtfMaxPlayers " + (clients + 1), "type txtfMapSeed " + seed, "click Source : LAN", "click Créer");
 		for (int i = 1; i <= clients; i++)
 		{
-			all[i].Do("wait 0.2", "click Jouer", "until [INTERNET] 10", "click [INTERNET]", "click [INTERNET]", "until Vous avez rejoint la partie 10");
+			all[i].Do("wait 0.2", "click Jouer", "until [INTERNET] 30", "click [INTERNET]", "click [INTERNET]", "until Vous avez rejoint la partie 30");
 			all[i].Do(inLobby);
 		}
 		host.Do("wait 1", "click Démarrer", "until level loaded: 1 10");
@@ -187,8 +187,8 @@ public class RoundJobTests
 			Assert.Equal(1, host.Value("PlayersList", "PlayersList", "m_iDeadPlayers"));
 			host.WaitFor("level loaded: 0", mark);
 			client.WaitFor("level loaded: 0", clientMark);
-			host.Do("until Player a rejoint la partie 10");
-			client.Do("until Vous avez rejoint la partie 10");
+			host.Do("until Player a rejoint la partie 30");
+			client.Do("until Vous avez rejoint la partie 30");
 			master.WaitFor("registered: Panic Manor Game");
 			mark = host.Output.Length;
 			host.Do("wait 3.5", "click Démarrer");

@@ -167,7 +167,6 @@ namespace UnityEngine
 		public static float time { get { return s_time; } }
 		public static float fixedDeltaTime = 0.02f;
 		public static int frameCount { get { return s_frameCount; } }
-		public static float realtimeSinceStartup { get { return s_time; } }
 	}
 
 	public static class Application
@@ -260,7 +259,6 @@ namespace UnityEngine
 		}
 		public static void Save(bool unused = true) { Save(); }
 		public static bool HasKey(string key) { return s_values.ContainsKey(key); }
-		public static void DeleteKey(string key) { s_values.Remove(key); Save(); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue)
 		{
@@ -276,6 +274,5 @@ namespace UnityEngine
 		public static string GetString(string key) { string v; return s_values.TryGetValue(key, out v) ? v : string.Empty; }
 		public static void SetInt(string key, int value) { s_values[key] = value.ToString(CultureInfo.InvariantCulture); Save(); }
 		public static void SetFloat(string key, float value) { s_values[key] = value.ToString("R", CultureInfo.InvariantCulture); Save(); }
-		public static void SetString(string key, string value) { s_values[key] = value; Save(); }
 	}
 }

@@ -47,7 +47,6 @@ namespace UnityEngine
 				if (s != null && string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase)) return s;
 			return null;
 		}
-		public GUIStyle GetStyle(string styleName) { return FindStyle(styleName) ?? new GUIStyle(styleName, 0); }
 	}
 
 	public class GUIContent
@@ -78,7 +77,6 @@ namespace UnityEngine
 		static GUISkin s_skin;
 		static readonly GUISkin s_defaultSkin = new GUISkin { name = "default" };
 		public static Color color = Color.white;
-		public static Color backgroundColor = Color.white;
 		public static bool enabled = true;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 		static MonoBehaviour s_current;
@@ -103,9 +101,7 @@ namespace UnityEngine
 		}
 
 		public static void Click(Vector2 point) { s_click = point; }
-		public static bool ClickPending { get { return s_click.HasValue; } }
 		public static void Type(string target, string text) { s_typeTarget = target; s_typeText = text; }
-		public static bool TypePending { get { return s_typeTarget != null; } }
 		public static void Slide(int index, float value) { s_slideIndex = index; s_slideValue = value; }
 
 		internal static void Pass(List<MonoBehaviour> scripts)

@@ -22,7 +22,6 @@ namespace UnityEngine
 		static readonly HashSet<string> s_up = new HashSet<string>();
 		static readonly HashSet<string> s_releaseNext = new HashSet<string>();
 		static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
-		public static Vector3 mousePosition;
 
 		// Host side: the start's press, hold, release and axis commands.
 		public static void Press(string name) { Hold(name); s_releaseNext.Add(name.ToLowerInvariant()); }
@@ -66,10 +65,7 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return s_held.Contains(Name(key)); }
 		public static bool GetKeyDown(string name) { return GetButtonDown(name); }
 		public static bool GetKeyDown(KeyCode key) { return s_down.Contains(Name(key)); }
-		public static bool GetKeyUp(KeyCode key) { return s_up.Contains(Name(key)); }
-		public static bool GetMouseButton(int button) { return s_held.Contains("mouse" + button); }
 		public static bool GetMouseButtonDown(int button) { return s_down.Contains("mouse" + button); }
-		public static bool GetMouseButtonUp(int button) { return s_up.Contains("mouse" + button); }
 		public static bool anyKey { get { return s_held.Count > 0; } }
 		public static bool anyKeyDown { get { return s_down.Count > 0; } }
 
@@ -80,6 +76,5 @@ namespace UnityEngine
 			if (s_axes.TryGetValue(name.ToLowerInvariant(), out v)) return v;
 			return GetButton(name) ? 1f : 0f;
 		}
-		public static float GetAxisRaw(string name) { return GetAxis(name); }
 	}
 }

@@ -143,11 +143,6 @@ namespace UnityEngine
             }
         }
 
-        public static void ClearHostList()
-        {
-            lock (Sync) { listGeneration++; hostList = new HostData[0]; }
-        }
-
         internal static void Tick()
         {
             bool isServer = Network.isServer;

@@ -75,7 +75,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { Engine.DestroyLater(obj, 0f); }
 		public static void Destroy(Object obj, float t) { Engine.DestroyLater(obj, t); }
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
@@ -95,7 +94,6 @@ namespace UnityEngine
 			for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
 			return (Object[])result;
 		}
-		public static Object FindObjectOfType(Type type) { Object[] all = FindObjectsOfType(type); return all.Length > 0 ? all[0] : null; }
 	}
 
 	// Copies the fields the engine would serialize: public or [SerializeField] fields of scripts, every
@@ -460,7 +458,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool m_started;
 		[NonSerialized] internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
 		[NonSerialized] internal int m_guiDepth;
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -469,7 +466,6 @@ namespace UnityEngine
 			Advance(co);
 			return co;
 		}
-		public void StopAllCoroutines() { foreach (Coroutine co in m_coroutines) co.m_done = true; m_coroutines.Clear(); }
 
 		// Runs the coroutine to its next yield and notes what it waits for.
 		internal void Advance(Coroutine co)
@@ -495,6 +491,5 @@ namespace UnityEngine
 			}
 		}
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

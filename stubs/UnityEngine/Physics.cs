@@ -39,7 +39,6 @@ namespace UnityEngine
 		public float radius = 0.5f;
 		public float height = 2f;
 		public Vector3 center = new Vector3(0f, 1f, 0f);
-		public float stepOffset = 0.3f;
 		[NonSerialized] public bool isGrounded;
 		[NonSerialized] public Vector3 velocity;
 		public override Bounds bounds
@@ -114,7 +113,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public ContactPoint[] contacts;
-		public Vector3 relativeVelocity;
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
 		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }

@@ -19,7 +19,6 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;
-		public bool playOnAwake;
 		[NonSerialized] float m_start = -1f, m_end = -1f;
 
 		public bool isPlaying
@@ -59,7 +58,6 @@ namespace UnityEngine
 		[NonSerialized] readonly List<string> m_triggers = new List<string>();
 		public void SetFloat(string name, float value) { m_params[name] = value; }
 		public void SetBool(string name, bool value) { m_params[name] = value; }
-		public void SetInteger(string name, int value) { m_params[name] = value; }
 		public void SetTrigger(string name) { m_triggers.Add(name); }
 		public float GetFloat(string name) { object v; return m_params.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
 		public bool GetBool(string name) { object v; return m_params.TryGetValue(name, out v) && v is bool && (bool)v; }
@@ -112,7 +110,6 @@ namespace UnityEngine
 		public Material() { }
 		public Material(Material source) { color = source.color; shader = source.shader; mainTexture = source.mainTexture; }
 		public void SetTexture(string propertyName, Texture texture) { m_textures[propertyName] = texture; if (propertyName == "_MainTex") mainTexture = texture; }
-		public Texture GetTexture(string propertyName) { Texture t; return m_textures.TryGetValue(propertyName, out t) ? t : null; }
 	}
 
 	public class Renderer : Component
@@ -158,7 +155,6 @@ namespace UnityEngine
 		Texture2D() { }
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public void SetPixels(Color[] colors) { m_pixels = colors; }
-		public Color GetPixel(int x, int y) { return m_pixels != null && y * width + x < m_pixels.Length ? m_pixels[y * width + x] : Color.clear; }
 		public void Apply() { }
 	}
 	public class Texture3D : Texture { }
@@ -227,7 +223,6 @@ namespace UnityEngine
 			for (int i = 0; i < layers.Length; i++) if (layers[i] == layerName) return i;
 			return -1;
 		}
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? layers[layer] ?? string.Empty : string.Empty; }
 	}
 
 	public static class GeometryUtility
