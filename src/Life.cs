@@ -237,7 +237,7 @@ public class Life : MonoBehaviour
 			// manage source of damage
 			switch (_eSource)
 			{
-				// OBJECT damage reads as killed by humans on the server, any other kill on
+				// OBJECT damage reads as killed by the victims on the server, any other kill on
 				// clients.
 				case (damageSource.OBJECT):     m_endScreenScript.SetType (Network.isServer ? EndScreen.EndScreenType.KilledByVictims : EndScreen.EndScreenType.KilledByWhatever); break;
                 case (damageSource.STRANGLER):  m_endScreenScript.SetType (EndScreen.EndScreenType.Strangled); break;
