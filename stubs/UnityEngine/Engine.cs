@@ -49,7 +49,6 @@ namespace UnityEngine
 			s_toDestroy.RemoveAll(p => p.Key.m_destroyed);
 			Application.s_loadedLevel = index;
 			Print("level loaded: " + index);
-			int first = s_scene.Count;
 			Loading = true;
 			try { s_levels[index](); }
 			finally { Loading = false; }

@@ -3,6 +3,7 @@
 // lands on in the next pass.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -109,11 +110,9 @@ namespace UnityEngine
 			KeyCode key = Input.KeyDownThisFrame();
 			Event.current = new Event { type = key != KeyCode.None ? EventType.KeyDown : EventType.Repaint, keyCode = key };
 			s_pass = new List<GuiRecord>();
-			var ordered = new List<MonoBehaviour>();
-			foreach (MonoBehaviour mb in scripts) if (Component.FindMethod(mb.GetType(), "OnGUI") != null) ordered.Add(mb);
-			var sorted = new List<MonoBehaviour>(ordered);
-			sorted.Sort((a, b) => b.m_guiDepth != a.m_guiDepth ? b.m_guiDepth.CompareTo(a.m_guiDepth) : ordered.IndexOf(a).CompareTo(ordered.IndexOf(b)));
-			foreach (MonoBehaviour mb in sorted)
+			// Higher depth first; a stable sort keeps the scene's order among equals.
+			var drawing = scripts.Where(mb => Component.FindMethod(mb.GetType(), "OnGUI") != null).OrderByDescending(mb => mb.m_guiDepth).ToList();
+			foreach (MonoBehaviour mb in drawing)
 			{
 				if (!mb.m_enabled || mb.m_destroyed || !mb.gameObject.activeInHierarchy) continue;
 				s_current = mb;
@@ -127,7 +126,6 @@ namespace UnityEngine
 			LastPass = s_pass;
 			s_click = null;
 			s_slideIndex = -1;
-			if (s_typeTarget != null && !s_typeTarget.StartsWith("#")) s_typeTarget = null;
 			s_typeTarget = null;
 		}
 

@@ -374,7 +374,7 @@ namespace UnityEngine
 		{
 			foreach (Component c in view.gameObject.m_components.ToArray())
 			{
-				var m = c.m_destroyed ? null : Component.FindMethod(c.GetType(), name) ?? StaticMethod(c.GetType(), name);
+				var m = c.m_destroyed ? null : Component.FindMethod(c.GetType(), name, BindingFlags.Instance | BindingFlags.Static);
 				if (m == null) continue;
 				var ps = m.GetParameters();
 				var full = new object[ps.Length];
@@ -387,14 +387,6 @@ namespace UnityEngine
 				return;
 			}
 			Debug.LogError("RPC call failed because the function '" + name + "' does not exist in any script attached to " + view.gameObject.name);
-		}
-
-		static MethodInfo StaticMethod(Type type, string name)
-		{
-			for (Type t = type; t != null; t = t.BaseType)
-				foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (m.Name == name) return m;
-			return null;
 		}
 
 		static void Dispatch(NetworkViewID id, string name, object[] args, int sender)

@@ -389,16 +389,18 @@ namespace UnityEngine
 
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
-		internal static MethodInfo FindMethod(Type type, string name)
+		// Messages go to instance methods only; an RPC may also name a static one.
+		internal static MethodInfo FindMethod(Type type, string name, BindingFlags scope = BindingFlags.Instance)
 		{
 			Dictionary<string, MethodInfo> table;
 			if (!s_methods.TryGetValue(type, out table)) s_methods[type] = table = new Dictionary<string, MethodInfo>();
+			string key = scope == BindingFlags.Instance ? name : "static " + name;
 			MethodInfo m;
-			if (table.TryGetValue(name, out m)) return m;
+			if (table.TryGetValue(key, out m)) return m;
 			for (Type t = type; t != null && m == null; t = t.BaseType)
-				foreach (MethodInfo candidate in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				foreach (MethodInfo candidate in t.GetMethods(scope | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (candidate.Name == name) { m = candidate; break; }
-			table[name] = m;
+			table[key] = m;
 			return m;
 		}
 
