@@ -142,6 +142,14 @@ public class RoundJobTests
 			Assert.InRange(moved.z - start.z, 1.5f, 2.5f);
 			client.Do("axis Mouse X 2", "wait 0.1", "axis Mouse X 0");
 			Assert.InRange(Where(client).heading, 40, 80);
+			Func<float> lookUp = () =>
+			{
+				float pitch = Convert.ToSingle(client.Value("Young1(Clone)/FPCamera", "vp_FPCamera", "Pitch"));
+				client.Do("axis Mouse Y 0.5", "wait 0.1", "axis Mouse Y 0");
+				return Convert.ToSingle(client.Value("Young1(Clone)/FPCamera", "vp_FPCamera", "Pitch")) - pitch;
+			};
+			float up = lookUp();
+			Assert.True(up > 0);
 			client.Do("hold LookBehind", "wait 0.1");
 			Assert.Equal(true, client.Value("Young1(Clone)/FPCamera/BehindCam", "Camera", "enabled"));
 			Assert.Equal(false, client.Value("Young1(Clone)/FPCamera", "Camera", "enabled"));
@@ -149,6 +157,7 @@ public class RoundJobTests
 			client.Do("release LookBehind", "wait 0.1");
 			Assert.Equal(true, client.Value("Young1(Clone)/FPCamera", "Camera", "enabled"));
 			Assert.DoesNotContain("180", client.Value("Young1(Clone)/FPCamera/ShootPoint", "Transform", "localEulerAngles").ToString());
+			Assert.Equal(up, lookUp(), 1);
 
 			int mark = client.Output.Length;
 			host.Do("press ToggleFlashlight", "wait 0.3");

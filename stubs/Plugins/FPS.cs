@@ -1,6 +1,7 @@
 // Stand-in for the FPS controller kit the player prefabs use (vp_FPController, vp_FPCamera,
 // vp_FPInput, vp_FPPlayerEventHandler, vp_State): states by name, movement of the character
-// controller by the input axes, and mouse look.
+// controller by the input axes, and mouse look. The values a component is set up with are its
+// Default state: switching a state off applies them again (the states carry no values of their own).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,7 +26,9 @@ public class vp_Component : MonoBehaviour
 		vp_State s = States.Find(x => x.Name == state);
 		if (s == null) States.Add(s = new vp_State(state, enabled));
 		s.Enabled = enabled;
+		if (!enabled) ApplyDefault();
 	}
+	protected virtual void ApplyDefault() { }
 	public bool StateEnabled(string state) { vp_State s = States.Find(x => x.Name == state); return s != null && s.Enabled; }
 }
 
@@ -118,8 +121,12 @@ public class vp_FPCamera : vp_Component
 	public float Pitch;
 	public float Yaw;
 	public Vector2 InputLook;
+	Vector2 m_defaultSensitivity;
 
 	public vp_FPCamera() : base("Freeze", "Strangling", "Stunned", "Protection", "LookBehind", "Dead") { }
+
+	void Awake() { m_defaultSensitivity = MouseSensitivity; }
+	protected override void ApplyDefault() { MouseSensitivity = m_defaultSensitivity; }
 
 	void Start() { if (transform.parent != null) Yaw = transform.parent.eulerAngles.y; }
 
