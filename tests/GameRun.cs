@@ -236,8 +236,9 @@ public sealed class Session : IDisposable
 		return list;
 	}
 
-	// A field or property of a component of the object at that path (name/child/...), read between frames.
-	public object Value(string path, string component, string member)
+	// A field or property of a component of the object at that path (name/child/...), read between
+	// frames, and first set to the value given.
+	public object Value(string path, string component, string member, object set = null)
 	{
 		Type goType = m_engine.GetType("UnityEngine.GameObject");
 		string[] parts = path.Split(new[] { '/' }, 2);
@@ -254,6 +255,7 @@ public sealed class Session : IDisposable
 		for (Type k = c.GetType(); k != null; k = k.BaseType)
 		{
 			FieldInfo f = k.GetField(member, all | BindingFlags.DeclaredOnly);
+			if (f != null && set != null) f.SetValue(c, set);
 			if (f != null) return f.GetValue(c);
 			PropertyInfo p = k.GetProperty(member, all | BindingFlags.DeclaredOnly);
 			if (p != null) return p.GetValue(c);

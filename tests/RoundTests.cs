@@ -254,4 +254,45 @@ public class RoundJobTests
 			Seen(client.Screen(), "Button \"Jouer\"");
 		}
 	}
+
+	[Fact]
+	public void CandlesFireLampTvsClockMirrorStainsAndBodiesChangeWithTime()
+	{
+		using (var master = new MasterServerRun())
+		{
+			// Seed 2: the hall spans x 16..32, z 0..8, its mirror on the north wall at x 24; a bedroom
+			// with its dead body, a salon with its TV.
+			Session[] round = RoundTests.Round(master, 2);
+			Session host = round[0], client = round[1];
+			host.Value("Clock", "ClockScript", "delay", 1f);
+			object range = host.Value("Candle/Lightsource", "Light", "range"), fire = host.Value("Fireplace", "Light", "intensity");
+			object cookie = host.Value("TV", "Light", "cookie"), screen = ((dynamic)host.Value("TV/TVScreen", "MeshRenderer", "material")).mainTexture;
+			object pressure = host.Value("DeadBody", "InteractiveCloth", "pressure");
+			int mark = host.Output.Length;
+			client.Do("goto 22 100 5", "wait 5");
+			Assert.NotEqual(range, host.Value("Candle/Lightsource", "Light", "range"));
+			Assert.NotEqual(fire, host.Value("Fireplace", "Light", "intensity"));
+			Assert.NotSame(cookie, host.Value("TV", "Light", "cookie"));
+			Assert.NotSame(screen, ((dynamic)host.Value("TV/TVScreen", "MeshRenderer", "material")).mainTexture);
+			Assert.True((float)host.Value("DeadBody", "InteractiveCloth", "pressure") < (float)pressure);
+			Seen(host.Output.Substring(mark), "sound: ClockChime", "sound: LampBuzz");
+
+			host.Do("goto 24 0 5", "face 0", "wait 0.1");
+			Assert.Equal(true, host.Value("Mirror/MirrorCamera", "Camera", "enabled"));
+			host.Do("face 180", "wait 0.1");
+			Assert.Equal(false, host.Value("Mirror/MirrorCamera", "Camera", "enabled"));
+
+			// Below half life since its fall, the young drips one stain once the wait is shortened.
+			client.Value(Young(client), "BloodLeak", "timeBetween", 0.5f);
+			client.Do("wait 0.1");
+			client.Value(Young(client), "BloodLeak", "timeBetween", 10f);
+			string stain = client.Objects("BloodStain")[0].Split(' ')[0];
+			client.Value(stain, "bloodstainScript", "timeout", 2f);
+			float alpha = ((dynamic)client.Value(stain, "MeshRenderer", "material")).color.a;
+			client.Do("wait 0.5");
+			Assert.True(((dynamic)client.Value(stain, "MeshRenderer", "material")).color.a < alpha);
+			client.Do("wait 2");
+			Assert.Empty(client.Objects(stain));
+		}
+	}
 }
