@@ -66,9 +66,9 @@ public class AnimationStrangler : MonoBehaviour {
             stream.Serialize(ref speed);
             stream.Serialize(ref defending);
             stream.Serialize(ref defenceHit);
-			// Sends the animator's current BackHit, then clears the field so the next update
+			// Sends BackHit as set since the last send, then clears the field so the next update
 			// resets the animator.
-			bool b = anim.GetBool ("BackHit");
+			bool b = BackHit;
 			stream.Serialize(ref b);
 			BackHit = false;
         }

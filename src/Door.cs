@@ -58,7 +58,7 @@ public class Door : MonoBehaviour {
 		if(m_isOpen) {
 
 			int soundIndex = Random.Range(0, doorSounds[CLOSE].sound.Length);
-			if(doorSounds[CLOSE].sound[soundIndex]) audio.clip = doorSounds[CLOSE].sound[soundIndex];
+			if(doorSounds[CLOSE].sound.Length > 0 && doorSounds[CLOSE].sound[soundIndex]) audio.clip = doorSounds[CLOSE].sound[soundIndex];
 
 			anim.SetTrigger("Close");
 			audio.PlayDelayed(0.8F);
@@ -66,7 +66,7 @@ public class Door : MonoBehaviour {
 		else {
 
 			int soundIndex = Random.Range(0, doorSounds[OPEN].sound.Length);
-			if(doorSounds[OPEN].sound[soundIndex]) audio.clip = doorSounds[OPEN].sound[soundIndex];
+			if(doorSounds[OPEN].sound.Length > 0 && doorSounds[OPEN].sound[soundIndex]) audio.clip = doorSounds[OPEN].sound[soundIndex];
 
 			anim.SetTrigger("Open");
 			audio.Play();
@@ -76,7 +76,7 @@ public class Door : MonoBehaviour {
 	[RPC]
 	public void NetworkUse() {
 		if(m_isOpen) {	
-			if(doorSounds.Length > CLOSE) {
+			if(doorSounds.Length > CLOSE && doorSounds[CLOSE].sound.Length > 0) {
 				int soundIndex = Random.Range(0, doorSounds[CLOSE].sound.Length);
 				if(doorSounds[CLOSE].sound[soundIndex]) audio.clip = doorSounds[CLOSE].sound[soundIndex];
 			}
@@ -85,7 +85,7 @@ public class Door : MonoBehaviour {
 			audio.PlayDelayed(0.8F);
 		}
 		else {
-			if(doorSounds.Length > 0) {
+			if(doorSounds.Length > 0 && doorSounds[OPEN].sound.Length > 0) {
 				int soundIndex = Random.Range(0, doorSounds[OPEN].sound.Length);
 				if(doorSounds[OPEN].sound[soundIndex]) audio.clip = doorSounds[OPEN].sound[soundIndex];
 			}

@@ -57,15 +57,15 @@ public class HearingCompass : MonoBehaviour
 	[RPC]
 	public void Hear (Vector3 soundPosition)
 	{
-		// A Hear call that arrives at another peer is forwarded to the owner.
+		// A Hear call that arrives at another peer is only forwarded to the owner, which alone
+		// shows it. Textures are copied per sound and destroyed on expiry.
 		if (networkView.owner != Network.player)
 			networkView.RPC ("Hear", networkView.owner, soundPosition);
-
-		// Textures are copied per sound and destroyed on expiry.
-		heardSounds.Add (new GraphicalSound (soundPosition, 
-		                                     (Texture2D)Object.Instantiate (indicator),
-		                                     (Texture2D)Object.Instantiate (pictogramme),
-		                                     indicatorDuration));
+		else
+			heardSounds.Add (new GraphicalSound (soundPosition, 
+			                                     (Texture2D)Object.Instantiate (indicator),
+			                                     (Texture2D)Object.Instantiate (pictogramme),
+			                                     indicatorDuration));
 	}
 
 	void Update ()
@@ -100,8 +100,8 @@ public class HearingCompass : MonoBehaviour
 				if (s.timer <= 0) {
 					Destroy (s.image);
 					Destroy (s.imagePicto);
-					// Removing inside the forward loop skips the following entry for this frame.
-					heardSounds.RemoveAt (i);
+					// Stepping back after the removal keeps the following entry in this frame.
+					heardSounds.RemoveAt (i--);
 				}
 			}
 		}
@@ -128,9 +128,11 @@ public class HearingCompass : MonoBehaviour
 
 	void OnDisable ()
 	{
-		// Only the arrow copies are destroyed here.
-		for (int i = 0; i < heardSounds.Count; ++i)
+		// Both copies of each sound are destroyed here.
+		for (int i = 0; i < heardSounds.Count; ++i) {
 			Destroy (heardSounds [i].image);
+			Destroy (heardSounds [i].imagePicto);
+		}
 		heardSounds.Clear ();
 	}
 }

@@ -280,8 +280,8 @@ public class Inventaire : MonoBehaviour
   {
     m_shootingTimer += Time.deltaTime;
     // Alpha bounces between 0 and fAlphaMax by fAlphaIncrement per frame, so the pulse speed
-    // depends on the frame rate.
-    if( IsInventoryFull == true )
+    // depends on the frame rate. Without halo models there is no halo to pulse.
+    if( IsInventoryFull == true && m_textureHalo )
     {
         if( this.ColorHalo.a >= fAlphaMax )
         {
@@ -308,7 +308,7 @@ public class Inventaire : MonoBehaviour
         m_textureHalo2.color = ColorHalo;
         m_haloTextFrame.color = ColorHalo;
     }
-    else if( IsInventoryFull == false )
+    else if( IsInventoryFull == false && m_textureHalo )
     {
         this.ColorHalo = m_textureHalo.color;
         this.ColorHalo.a = 0f;
@@ -497,7 +497,10 @@ public class Inventaire : MonoBehaviour
       {
         foreach( GUITexture unitTexture in m_texturesList )
         {
-          unitTexture.pixelInset = new Rect( m_textureBackground.pixelInset.x, m_textureBackground.pixelInset.y, unitTexture.texture.width * m_RatioX, unitTexture.texture.height * m_RatioY );
+          // As in AddItem: the newest on the big circle, the one before on the second, the others hidden.
+          int fromNewest = m_texturesList.Count - 1 - m_texturesList.IndexOf( unitTexture );
+          unitTexture.pixelInset = fromNewest == 0 ? new Rect( m_textureBackground.pixelInset.x, m_textureBackground.pixelInset.y, unitTexture.texture.width * m_RatioX, unitTexture.texture.height * m_RatioY )
+            : fromNewest == 1 ? m_textureSecondBackground.pixelInset : new Rect( 0, 0, 0, 1 );
           unitTexture.transform.localScale = new Vector3( 0, 0, 1 );
         }
       }

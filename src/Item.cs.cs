@@ -58,7 +58,7 @@ public class Item : MonoBehaviour
     gameObject.tag = "Shoot";
     gameObject.transform.position = shootPos;
 
-    this.gameObject.transform.rotation.eulerAngles.Set( 0.0f, 1.0f, 0.0f );
+    this.gameObject.transform.rotation = Quaternion.Euler( 0.0f, 1.0f, 0.0f );
 
     this.gameObject.rigidbody.AddForce( shootDir * shootSpeed );
     this.gameObject.rigidbody.AddTorque( Vector3.right * 50 );

@@ -192,6 +192,10 @@ public class Life : MonoBehaviour
 	// Update the player's life with value
 	public void changePVby(float value , damageSource _eSource = damageSource.UNKNOWN)
 	{
+		// A dead player's life changes no more, so his death is handled once.
+		if (currentPV <= 0)
+			return;
+
 		// The camera jolt takes a random sign, so hits tilt left or right; healing also sends a
 		// small jolt.
 		m_EventHandler.HeadImpact.Send(value * CoeffFeedbackWhenLooseLife * (Random.Range(-1.0f, 1.0f) > 0.0f ? -1 : 1));

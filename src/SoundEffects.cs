@@ -70,7 +70,6 @@ public class SoundEffects : MonoBehaviour {
             audio.volume = 0.5f;
             audio.clip = Sounds[type].sounds[random];
             audio.Play();
-            audio.volume = 1;
         }
     }
 
@@ -85,7 +84,6 @@ public class SoundEffects : MonoBehaviour {
             audio.volume = 1;
             audio.clip = Sounds[type].sounds[random];
             audio.Play();
-            audio.volume = 0.5f;
         }
     }
 

@@ -36,8 +36,8 @@ public class Spectator : MonoBehaviour {
 				int temp = 0;
 				
 				
-				// Finds the first tagged object that carries a Camera; if none carries one, this
-				// loop never ends.
+				// Finds the first tagged object that carries a Camera and starts there; if none
+				// carries one, there is nothing to watch.
 				while(!procced)
 				{
 					Camera specCam = m_SpectatorCameras[temp].GetComponent<Camera>();
@@ -45,6 +45,7 @@ public class Spectator : MonoBehaviour {
 					{
 						specCam.enabled = true;
 						m_bEnabled = true;
+						m_currentCam = temp;
 						procced = true;
 					}
 					else
@@ -52,7 +53,7 @@ public class Spectator : MonoBehaviour {
 						++temp;
 						if(temp >= m_SpectatorCameras.Length)
 						{
-							temp = 0;
+							procced = true;
 						}
 					}
 				}
@@ -65,7 +66,8 @@ public class Spectator : MonoBehaviour {
 
 		if(m_bEnabled && (Input.GetMouseButtonDown(0)))
 		{
-			m_SpectatorCameras[m_currentCam].GetComponent<Camera>().enabled = false;
+			if(m_SpectatorCameras[m_currentCam] != null)
+				m_SpectatorCameras[m_currentCam].GetComponent<Camera>().enabled = false;
 			m_currentCam++;
 			m_currentCam = m_currentCam % m_NbSpecCam;
 			// A destroyed camera compares equal to null, so the list is fetched again and cycling

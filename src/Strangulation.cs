@@ -170,8 +170,8 @@ public class Strangulation : MonoBehaviour {
 			foreach(GameObject obj in youngPeople)
 			{
 				// obj is a GameObject and this is a component, so this test never matches and the
-				// strangler is still in the candidate list.
-				if(obj != this)
+				// strangler is still in the candidate list; a player gone since the search is skipped.
+				if(obj != null && obj != this)
 				{
 					Vector3 diff = obj.transform.position - transform.position;
 					float sqrLen = diff.sqrMagnitude;
@@ -262,6 +262,14 @@ public class Strangulation : MonoBehaviour {
 		target = null;
 		inAction = false;
 
+		// A hold that ends before the lift is done gives the strangler's controls back here.
+		if(isInAnimation && gameObject.networkView.isMine) {
+			_motor.enabled = true;
+			_controller.enabled = true;
+			_cameraControl.enabled = true;
+		}
+		isInAnimation = false;
+
 		stranglerLife.enableRegeneration(true);
 	}
 	
@@ -287,6 +295,8 @@ public class Strangulation : MonoBehaviour {
 				youngPeople = GameObject.FindGameObjectsWithTag("Player");
 		}
 
+		// Searched again every second, so players who join later become targets.
+		StartCoroutine(SearchForPlayers());
 	}
 
 	[RPC]

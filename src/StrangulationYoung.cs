@@ -65,9 +65,9 @@ public class StrangulationYoung : MonoBehaviour {
 
 			
 			if(lifeScript.currentPV <= 0){
-				strangled = false;
-				// At zero life the strangler's owner is asked to release, and it then sends Loosen
-				// back here.
+				Loosen();
+				// At zero life the hold is undone here and the strangler's owner is asked to
+				// release; the Loosen it sends back then does nothing.
 				strangler.networkView.RPC("Loose", strangler.networkView.owner);
 			}
 			

@@ -122,6 +122,16 @@ public class ActionTests
 			young.Do("press Action", "wait 1");
 			foreach (string seen in new[] { Since(young, c), Since(host, h) })
 				Assert.Matches("sound: DoorClose[12] after 0.8 s\n(.*\n)*sound: DoorOpen[12]\n", seen);
+			// Doors with no clips in their sound groups still close and open on the other peer.
+			foreach (object door in host.Components("Door(Clone)", "Door"))
+				foreach (object group in (Array)door.GetType().GetField("doorSounds").GetValue(door))
+				{
+					var sound = group.GetType().GetField("sound");
+					sound.SetValue(group, Array.CreateInstance(sound.FieldType.GetElementType(), 0));
+				}
+			h = host.Output.Length;
+			young.Do("press Action", "wait 1", "press Action", "wait 1");
+			Assert.Matches("sound: DoorOpen[12] after 0.8 s\n(.*\n)*sound: DoorOpen[12]\n", Since(host, h));
 		});
 	}
 
@@ -211,8 +221,12 @@ public class ActionTests
 			young.Do("wait 1");
 			Assert.InRange(held[4] - Where(young)[4], 18f, 22f);
 			young.Do("until sound: Death 5");
-			// Released dead: the young's controller is Dead, the strangler moves again but stays dizzy.
+			// Released dead: the young's controller is Dead, his hold undone (camera, radius), the
+			// strangler moves again but stays dizzy.
 			Assert.True(State(young, victim, "vp_FPController", "Dead"));
+			young.Do("wait 0.1");
+			Assert.Equal(true, young.Value(victim + "/FPCamera", "vp_FPCamera", "enabled"));
+			Assert.NotEqual(0.01f, young.Value(victim, "CharacterController", "radius"));
 			host.Do("wait 0.1");
 			Assert.InRange((float)host.Value(strangler, "StrangulationStrangler", "dizzy"), 4f, 5f);
 			host.Do("axis Vertical 1", "wait 0.5", "axis Vertical 0");
@@ -307,7 +321,7 @@ public class ActionTests
 				Assert.Equal(2, s[i].Objects("Frontale").Count);
 				Assert.Contains("Key(Clone) (20.0, 0.0, 3.0)", s[i].Objects("Key"));
 			}
-			Assert.Contains("sound: Death", Since(host, marks[0]));
+			Assert.Equal(1, Count(Since(host, marks[0]), "sound: Death"));
 			Assert.Contains("Label \"Le strangler est mort\"", a.Screen()); // "Strangler is dead"
 			b.Do("goto 30 0 6", "face 0", "wait 0.2");
 			Points(b.Screen(), "KeyArrow", Where(b), 20, 3);
@@ -365,6 +379,7 @@ public class ActionTests
 				young.Do("goto " + floor[0], "wait 0.2");
 				int c = young.Output.Length;
 				SendMessage(young, me, "walk");
+				Assert.Equal(0.5f, young.Value(me, "AudioSource", "volume"));
 				SendMessage(young, me, "run");
 				SendMessage(young, me, "hit");
 				young.Do("wait 0.1");

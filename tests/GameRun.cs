@@ -236,6 +236,18 @@ public sealed class Session : IDisposable
 		return list;
 	}
 
+	// The components of that type on the active objects whose name starts so, read between frames.
+	public List<object> Components(string prefix, string component)
+	{
+		Type goType = m_engine.GetType("UnityEngine.GameObject");
+		var found = (Array)m_engine.GetType("UnityEngine.Object").GetMethod("FindObjectsOfType", new[] { typeof(Type) }).Invoke(null, new object[] { goType });
+		var list = new List<object>();
+		foreach (object go in found)
+			if (((string)goType.GetProperty("name").GetValue(go)).StartsWith(prefix))
+				list.Add(goType.GetMethod("GetComponent", new[] { typeof(string) }).Invoke(go, new object[] { component }));
+		return list;
+	}
+
 	// A field or property of a component of the object at that path (name/child/...), read between
 	// frames, and first set to the value given.
 	public object Value(string path, string component, string member, object set = null)
