@@ -66,10 +66,8 @@ public class PlacementObjectScalableDansPiece : MonoBehaviour
                             localScale.x = MuralMould[index].ApplyOnX ? Random.Range(MuralMould[index].Scale_Min * 100, MuralMould[index].Scale_Max * 100) / 100 : 1;
                             localScale.y = MuralMould[index].ApplyOnY ? Random.Range(MuralMould[index].Scale_Min * 100, MuralMould[index].Scale_Max * 100) / 100 : 1;
                             localScale.z = MuralMould[index].ApplyOnZ ? Random.Range(MuralMould[index].Scale_Min * 100, MuralMould[index].Scale_Max * 100) / 100 : 1;
-                            // The value is added to the prefab's own scale, not assigned: a prefab
-                            // of scale 1 with a drawn 1.5 ends at 2.5, and a disabled axis still
-                            // grows by 1.
-                            transformTmp.localScale += localScale;
+                            // The drawn size is assigned; a disabled axis keeps size 1.
+                            transformTmp.localScale = localScale;
                         }
                     }
 
@@ -88,7 +86,7 @@ public class PlacementObjectScalableDansPiece : MonoBehaviour
                         localScale.x = groundMould[index].ApplyOnX ? Random.Range(groundMould[index].Scale_Min * 100, groundMould[index].Scale_Max * 100) / 100 : 1;
                         localScale.y = groundMould[index].ApplyOnY ? Random.Range(groundMould[index].Scale_Min * 100, groundMould[index].Scale_Max * 100) / 100 : 1;
                         localScale.z = groundMould[index].ApplyOnZ ? Random.Range(groundMould[index].Scale_Min * 100, groundMould[index].Scale_Max * 100) / 100 : 1;
-                        transformTmp.localScale += localScale;
+                        transformTmp.localScale = localScale;
                         }
                     }
                 }
@@ -106,7 +104,7 @@ public class PlacementObjectScalableDansPiece : MonoBehaviour
                         localScale.x = CeilingMould[index].ApplyOnX ? Random.Range(CeilingMould[index].Scale_Min * 100, CeilingMould[index].Scale_Max * 100) / 100 : 1;
                         localScale.y = CeilingMould[index].ApplyOnY ? Random.Range(CeilingMould[index].Scale_Min * 100, CeilingMould[index].Scale_Max * 100) / 100 : 1;
                         localScale.z = CeilingMould[index].ApplyOnZ ? Random.Range(CeilingMould[index].Scale_Min * 100, CeilingMould[index].Scale_Max * 100) / 100 : 1;
-                        transformTmp.localScale += localScale;
+                        transformTmp.localScale = localScale;
                         }
                     }
                 }

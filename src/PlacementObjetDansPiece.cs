@@ -77,7 +77,7 @@ public class PlacementObjetDansPiece : MonoBehaviour
                     if (index < CeilingObject.Length)
                     {
                         if (CeilingObject[index] != null && CeilingObject[index])
-                            Network.Instantiate(CeilingObject[index], PointAccroche.position, PointAccroche.rotation, 0);
+                            Network.Instantiate(CeilingObject[index], PointAccroche.position, PointAccroche.rotation * CeilingObject[index].rotation, 0);
                     }
                 }
                 else if (PointAccroche.CompareTag(Objet_Dynamique) && throwableObject.Length > 0)

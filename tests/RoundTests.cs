@@ -50,6 +50,18 @@ public class RoundTests
 				Assert.NotEmpty(client.Objects(part));
 				Assert.Equal(host.Objects(part).Count, client.Objects(part).Count);
 			}
+			// The props that the host sizes take the drawn size, between 0.5 and 1.2, on each axis.
+			int sized = 0;
+			foreach (string part in new[] { "Painting(Clone)", "Chair(Clone)", "Chandelier(Clone)" })
+				foreach (object t in host.Components(part, "Transform"))
+				{
+					if (t.GetType().GetProperty("parent").GetValue(t) == null) continue;
+					object scale = t.GetType().GetField("localScale").GetValue(t);
+					foreach (string axis in new[] { "x", "y", "z" })
+						Assert.InRange((float)scale.GetType().GetField(axis).GetValue(scale), 0.5f, 1.2f);
+					sized++;
+				}
+			Assert.True(sized > 0);
 			host.Dispose();
 			client.Dispose();
 			Session[] other = Round(master, 777);
