@@ -39,8 +39,10 @@ public class FadeInOutCS : MonoBehaviour
 				// Depth 0 draws the fade in front of GUI with a higher depth.
 				GUI.depth = 0;
 
-				// m_fFadeSpeed is how fast the level will be faded.
-				m_fAlpha += m_iFadeDir * m_fFadeSpeed * Time.deltaTime;
+				// m_fFadeSpeed is how fast the level will be faded; it steps once a frame, at its
+				// repaint.
+				if (Event.current.type == EventType.Repaint)
+					m_fAlpha += m_iFadeDir * m_fFadeSpeed * Time.deltaTime;
 
 				// Force (clamp) the number between 0 and 1.
 				m_fAlpha = Mathf.Clamp01(m_fAlpha);

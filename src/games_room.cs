@@ -565,14 +565,15 @@ public class games_room : MonoBehaviour
         // Init
 		int iCompteur = 0;
 		Rect recButton = m_btnServer[menu_script.Language].m_Rect;
-		m_scrollViewGameServers[menu_script.Language].m_Rect.yMax = m_lstGames.Count * (recButton.height + 5);
+		m_scrollViewGameServers[menu_script.Language].m_Rect.yMax = (m_lstGames.Count + (m_tHosts != null ? m_tHosts.Length : 0)) * (recButton.height + 5);
 
 		GUI.DrawTexture(m_texGameBloodServers[menu_script.Language].m_Rect, m_texBlood1);
 		GUI.Label(m_lblJoinTitle[menu_script.Language].m_Rect, m_lblJoinTitle[menu_script.Language].m_Name, "title");
         GUI.Box(m_boxGameServers[menu_script.Language].m_Rect, m_boxGameServers[menu_script.Language].m_Name);
 		m_v2ScrollPosition = GUI.BeginScrollView(m_scrollBoxGameServers[menu_script.Language].m_Rect, m_v2ScrollPosition, m_scrollViewGameServers[menu_script.Language].m_Rect);
         
-        // Local games
+        // Local games, under the lock that the LAN search's socket thread takes to edit them
+		lock (m_lstGames)
 		foreach (HostData infos in m_lstGames)
 		{
 			if (m_iSelectedGame == iCompteur)
@@ -1230,6 +1231,11 @@ public class games_room : MonoBehaviour
         {
             SetPlayerInfoReady(_iPlayerID, true);
         }
+        // Otherwise the newcomer is not ready yet, so the game can't start
+        else
+        {
+            SetPlayerInfoReady(_iPlayerID, false);
+        }
     }
 
     [RPC]
@@ -1243,6 +1249,16 @@ public class games_room : MonoBehaviour
             {
                 server.m_sttInfos.connectedPlayers--;
                 m_lstPlayersBuffer.Remove(_iPlayerID);
+
+                // The game can start again only with enough players left, all of them ready
+                m_bCanStartGame = m_dicPlayers.Count >= m_serverComponent.m_iPlayerMin;
+                foreach (KeyValuePair<int, playerInfos> temp in m_dicPlayers)
+                {
+                    if (temp.Key != 0 && !temp.Value.isReady)
+                    {
+                        m_bCanStartGame = false;
+                    }
+                }
             }
         }
 

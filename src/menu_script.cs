@@ -1053,10 +1053,11 @@ public class menu_script : MonoBehaviour {
 				}
 			}
 			// The strangler death message shows for three seconds, only on clients, and is drawn
-			// on top of whatever menu is open.
+			// on top of whatever menu is open; the time counts once a frame, at its repaint.
 			if (m_bDisplayStranglerDeath == true && Network.isClient == true)
 			{
-				m_fTimerDisplayStranglerDeath += Time.deltaTime;
+				if (Event.current.type == EventType.Repaint)
+					m_fTimerDisplayStranglerDeath += Time.deltaTime;
 				if (m_fTimerDisplayStranglerDeath >= 3.0f)
 					m_bDisplayStranglerDeath = false;
 				GUI.Label(LabelStranglerDead[Language].m_Rect, LabelStranglerDead[Language].m_Name);

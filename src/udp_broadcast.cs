@@ -55,33 +55,41 @@ public class udp_broadcast : MonoBehaviour
             int iCurIndex = 0;
             lstOldMessages.Clear();
 
-            foreach (HostData entry in games_room.m_lstGames)
+            // The socket thread edits the same list, so both take its lock.
+            lock (games_room.m_lstGames)
             {
-                // Si le message recu il y a a plus de fTimeMessagesLive, on le supprime
-                if (fCurTime > ((float)Convert.ToDecimal(entry.gameType) + fTimeMessagesLive))
-                    lstOldMessages.Add(iCurIndex);
+                foreach (HostData entry in games_room.m_lstGames)
+                {
+                    // Si le message recu il y a a plus de fTimeMessagesLive, on le supprime
+                    if (fCurTime > ((float)Convert.ToDecimal(entry.gameType) + fTimeMessagesLive))
+                        lstOldMessages.Add(iCurIndex);
 
-                iCurIndex++;
+                    iCurIndex++;
+                }
+
+                // Suppression, on met pas le fTimeMessagesLive ici pour que ce soit instantané
+                for (int i = lstOldMessages.Count - 1; i >= 0; i--)
+                    games_room.m_lstGames.RemoveAt(lstOldMessages[i]);
             }
-
-            // Suppression, on met pas le fTimeMessagesLive ici pour que ce soit instantané
-            for (int i = lstOldMessages.Count - 1; i >= 0; i--)
-                games_room.m_lstGames.RemoveAt(lstOldMessages[i]);
         }
     }
 
     private void BeginAsyncReceive()
     {
-        objUDPClient.BeginReceive(new AsyncCallback(EndAsyncReceive), null);
+        objUDPClient.BeginReceive(new AsyncCallback(EndAsyncReceive), objUDPClient);
     }
     /// <summary>
     /// Runs on a socket thread, not Unity's main thread, yet reads fCurTime and edits the shared
-    /// games list.
+    /// games list, under its lock.
     /// </summary>
     private void EndAsyncReceive(IAsyncResult objResult)
     {
+        // The receive ends on the client that began it; one closed by a stop or a restart ends here.
+        UdpClient objClient = (UdpClient)objResult.AsyncState;
         IPEndPoint senderEndpoint = new IPEndPoint(IPAddress.Any, 0);
-        Byte[] tmpData = objUDPClient.EndReceive(objResult, ref senderEndpoint);
+        Byte[] tmpData;
+        try { tmpData = objClient.EndReceive(objResult, ref senderEndpoint); }
+        catch (ObjectDisposedException) { return; }
 
         if (tmpData.Length > 0)
         {
@@ -111,35 +119,40 @@ public class udp_broadcast : MonoBehaviour
                 int iIndex = 0;
                 bool bIsAlreadyIn = false;
             
-                // On met à jour les infos de la partie, si elle est dans la liste
-                foreach (HostData entry in games_room.m_lstGames)
+                lock (games_room.m_lstGames)
                 {
-                    // Hosts are identified by sender IP, so two games from one machine overwrite
-                    // each other.
-                    if (entry.ip[0].Equals(sttTmp.ip[0]))
+                    // On met à jour les infos de la partie, si elle est dans la liste
+                    foreach (HostData entry in games_room.m_lstGames)
                     {
-                        bIsAlreadyIn = true;
-                        break;
+                        // Hosts are identified by sender IP, so two games from one machine overwrite
+                        // each other.
+                        if (entry.ip[0].Equals(sttTmp.ip[0]))
+                        {
+                            bIsAlreadyIn = true;
+                            break;
+                        }
+
+                        iIndex++;
                     }
 
-                    iIndex++;
-                }
-
-                if (bIsAlreadyIn)
-                {
-                	sttTmp.gameType = "" + fCurTime; // stocker le temps dans gameType
-                    games_room.m_lstGames[iIndex] = sttTmp;
-                }
-                else
-                {
-                	sttTmp.gameType = "" + fCurTime; // stocker le temps dans gameType
-                    games_room.m_lstGames.Add(sttTmp);
+                    if (bIsAlreadyIn)
+                    {
+                    	sttTmp.gameType = "" + fCurTime; // stocker le temps dans gameType
+                        games_room.m_lstGames[iIndex] = sttTmp;
+                    }
+                    else
+                    {
+                    	sttTmp.gameType = "" + fCurTime; // stocker le temps dans gameType
+                        games_room.m_lstGames.Add(sttTmp);
+                    }
                 }
             }
         }
 
-        // Re-arms the receive; each callback starts exactly one more.
-        BeginAsyncReceive();
+        // Re-arms the receive while this client is still the current one; each callback starts
+        // exactly one more.
+        if (objClient == objUDPClient)
+            BeginAsyncReceive();
     }
 
     private void StartAnnouncing()
@@ -154,7 +167,8 @@ public class udp_broadcast : MonoBehaviour
     private void StartSearching()
     {
         // The list is emptied so stale entries from an earlier search never show.
-        games_room.m_lstGames.Clear();
+        lock (games_room.m_lstGames)
+            games_room.m_lstGames.Clear();
         BeginAsyncReceive();
         currentState = enuState.Searching;
     }

@@ -145,6 +145,9 @@ public class NetworkTests
 			client.WaitFor("failed to connect: ");
 			client.Do("until Can't connect to host. 10", "click OK", "wait 6");
 			Assert.DoesNotContain("Attic", client.Screen());
+			// Leaving the room and coming back stops and restarts the search while a receive waits.
+			client.Do("click Back", "wait 0.5", "click Play", "wait 0.5", "click Back", "wait 0.5");
+			Assert.DoesNotContain("exception", client.Output);
 		}
 	}
 
