@@ -219,33 +219,36 @@ public sealed class Session : IDisposable
 		return shown.Substring(0, shown.LastIndexOf("level "));
 	}
 
-	// The active objects of the scene whose name starts so, as "name (x, y, z)", read between frames.
-	public List<string> Objects(string prefix)
-	{
-		Type goType = m_engine.GetType("UnityEngine.GameObject");
-		var found = (Array)m_engine.GetType("UnityEngine.Object").GetMethod("FindObjectsOfType", new[] { typeof(Type) }).Invoke(null, new object[] { goType });
-		var list = new List<string>();
-		foreach (object go in found)
-		{
-			string name = (string)goType.GetProperty("name").GetValue(go);
-			if (!name.StartsWith(prefix)) continue;
-			object t = goType.GetProperty("transform").GetValue(go);
-			list.Add(name + " " + t.GetType().GetProperty("position").GetValue(t));
-		}
-		list.Sort(StringComparer.Ordinal);
-		return list;
-	}
-
-	// The components of that type on the active objects whose name starts so, read between frames.
-	public List<object> Components(string prefix, string component)
+	// The active objects of the scene whose name starts so, read between frames.
+	List<object> Named(string prefix)
 	{
 		Type goType = m_engine.GetType("UnityEngine.GameObject");
 		var found = (Array)m_engine.GetType("UnityEngine.Object").GetMethod("FindObjectsOfType", new[] { typeof(Type) }).Invoke(null, new object[] { goType });
 		var list = new List<object>();
 		foreach (object go in found)
-			if (((string)goType.GetProperty("name").GetValue(go)).StartsWith(prefix))
-				list.Add(goType.GetMethod("GetComponent", new[] { typeof(string) }).Invoke(go, new object[] { component }));
+			if (((string)goType.GetProperty("name").GetValue(go)).StartsWith(prefix)) list.Add(go);
 		return list;
+	}
+
+	// Those objects as "name (x, y, z)".
+	public List<string> Objects(string prefix)
+	{
+		Type goType = m_engine.GetType("UnityEngine.GameObject");
+		var list = new List<string>();
+		foreach (object go in Named(prefix))
+		{
+			object t = goType.GetProperty("transform").GetValue(go);
+			list.Add(goType.GetProperty("name").GetValue(go) + " " + t.GetType().GetProperty("position").GetValue(t));
+		}
+		list.Sort(StringComparer.Ordinal);
+		return list;
+	}
+
+	// The components of that type on those objects.
+	public List<object> Components(string prefix, string component)
+	{
+		MethodInfo get = m_engine.GetType("UnityEngine.GameObject").GetMethod("GetComponent", new[] { typeof(string) });
+		return Named(prefix).ConvertAll(go => get.Invoke(go, new object[] { component }));
 	}
 
 	// A field or property of a component of the object at that path (name/child/...), read between
