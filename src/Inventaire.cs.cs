@@ -272,7 +272,7 @@ public class Inventaire : MonoBehaviour
   {
     if( m_keyTexture )
     {
-      Destroy( m_keyTexture );
+      Destroy( m_keyTexture.gameObject );
     }
   }
 
@@ -469,6 +469,7 @@ public class Inventaire : MonoBehaviour
 
         if( m_textCount && m_textNumberOfObjects )
         {
+          m_textSlash.fontSize = (int)( fontSize * largestRatio );
           m_textSlash.pixelOffset = new Vector2( m_inventoryCenter.x, m_inventoryCenter.y + m_textureBackground.pixelInset.height / 2 );
           Rect slashRect = m_textSlash.GetScreenRect();
 

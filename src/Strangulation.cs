@@ -218,6 +218,7 @@ public class Strangulation : MonoBehaviour {
 		tempHolder.transform.rotation = transform.rotation;
 		tempHolder.transform.Rotate(0,180,0);
 		elevatedTargetDir = tempHolder.transform.rotation;
+		Destroy(tempHolder);
 		
 		targetLife = target.gameObject.GetComponent<Life>();
 		_motor.enabled = false;
