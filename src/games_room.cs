@@ -1226,8 +1226,16 @@ public class games_room : MonoBehaviour
 
         SetPlayerInfo(_iPlayerID, _strPlayerName, _iAvatar, false);
 
-        // A player added as the game starts is ready; otherwise the newcomer is not ready yet, so the game can't start
-        SetPlayerInfoReady(_iPlayerID, m_bReadyToStart);
+        // If we're adding a player and game starts
+        if (m_bReadyToStart)
+        {
+            SetPlayerInfoReady(_iPlayerID, true);
+        }
+        // Otherwise the newcomer is not ready yet, so the game can't start
+        else
+        {
+            SetPlayerInfoReady(_iPlayerID, false);
+        }
     }
 
     [RPC]
