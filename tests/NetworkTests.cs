@@ -2,6 +2,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -107,6 +108,31 @@ public class NetworkTests
 	}
 
 	[Fact]
+	public void WithoutTheDebugModeTheHostMayStartOnlyWithFourPlayersInAllReady()
+	{
+		using (var master = new MasterServerRun())
+		{
+			var all = new Session[5];
+			for (int i = 0; i < all.Length; i++) all[i] = new Session(NewPrefs(NoIntro), "--master", master.Address);
+			Session.Pair(all);
+			master.Sessions.AddRange(all);
+			Session host = all[0];
+			host.Do("wait 0.2", "click Jouer", "type txtfMaxPlayers 5", "click Source : LAN", "click Créer");
+			host.Value("ObjectMainMenu", "games_room", "m_bDebugMode", false);
+			string[] join = { "wait 0.2", "click Jouer", "until [INTERNET] 30", "click [INTERNET]", "click [INTERNET]", "until Vous avez rejoint la partie 30" };
+			for (int i = 1; i < 4; i++) all[i].Do(join.Concat(new[] { "click Prêt(e)", "wait 0.5" }).ToArray());
+			Assert.Contains("Button \"Démarrer\"", host.Screen());
+			// Once a newcomer who is not ready leaves, the others are all ready again; one more
+			// leaving leaves too few.
+			all[4].Do(join);
+			all[4].Do("click Retour", "wait 0.5");
+			Assert.Contains("Button \"Démarrer\"", host.Screen());
+			all[3].Do("click Retour", "wait 0.5");
+			Assert.DoesNotContain("Démarrer", host.Screen());
+		}
+	}
+
+	[Fact]
 	public void ALeavingClientIsDroppedAndALeavingHostSendsTheClientBack()
 	{
 		using (var master = new MasterServerRun())
@@ -162,7 +188,14 @@ public class NetworkTests
 			master.Sessions.AddRange(all);
 			all[0].Do("wait 0.2", "click Jouer", "click Source : LAN", "click Créer");
 			for (int i = 1; i < all.Length; i++)
-				all[i].Do("wait 0.2", "click Jouer", "until [INTERNET] 30", "click [INTERNET]", "click [INTERNET]", "wait 1");
+			{
+				all[i].Do("wait 0.2", "click Jouer", "until [INTERNET] 30", "wait 0.1");
+				// The list scrolls over the internet game too: its height is one line of 40 + 5.
+				object view = ((Array)all[i].Value("ObjectMainMenu", "games_room", "m_scrollViewGameServers")).GetValue(0);
+				object rect = view.GetType().GetField("m_Rect").GetValue(view);
+				Assert.Equal(45f, rect.GetType().GetProperty("yMax").GetValue(rect));
+				all[i].Do("click [INTERNET]", "click [INTERNET]", "wait 1");
+			}
 			for (int i = 1; i < 4; i++) Seen(all[i].Output, "connected to 127.0.0.1:25001 as player " + i);
 			Seen(all[4].Output, "failed to connect: TooManyConnectedPlayers");
 			Seen(all[4].Screen(), "Serveur plein.");
