@@ -57,6 +57,16 @@ public class NetworkTests
 
 	static Peer Start(MasterServerRun master) { return new Peer(NewPrefs(NoIntro), "--master", master.Address); }
 
+	// Five starts in this process, stepped together, quit with the master server.
+	static Session[] Five(MasterServerRun master)
+	{
+		var all = new Session[5];
+		for (int i = 0; i < all.Length; i++) all[i] = new Session(NewPrefs(NoIntro), "--master", master.Address);
+		Session.Pair(all);
+		master.Sessions.AddRange(all);
+		return all;
+	}
+
 	// The host creates an internet game and the client joins it from the server room's list.
 	static void HostAndJoin(Peer host, Peer client, MasterServerRun master)
 	{
@@ -112,10 +122,7 @@ public class NetworkTests
 	{
 		using (var master = new MasterServerRun())
 		{
-			var all = new Session[5];
-			for (int i = 0; i < all.Length; i++) all[i] = new Session(NewPrefs(NoIntro), "--master", master.Address);
-			Session.Pair(all);
-			master.Sessions.AddRange(all);
+			Session[] all = Five(master);
 			Session host = all[0];
 			host.Do("wait 0.2", "click Jouer", "type txtfMaxPlayers 5", "click Source : LAN", "click Créer");
 			host.Value("ObjectMainMenu", "games_room", "m_bDebugMode", false);
@@ -182,10 +189,7 @@ public class NetworkTests
 	{
 		using (var master = new MasterServerRun())
 		{
-			var all = new Session[5];
-			for (int i = 0; i < all.Length; i++) all[i] = new Session(NewPrefs(NoIntro), "--master", master.Address);
-			Session.Pair(all);
-			master.Sessions.AddRange(all);
+			Session[] all = Five(master);
 			all[0].Do("wait 0.2", "click Jouer", "click Source : LAN", "click Créer");
 			for (int i = 1; i < all.Length; i++)
 			{
