@@ -60,8 +60,8 @@ public class StranglerProtection : MonoBehaviour {
 			
 			m_scriptController.SetState("Protection", false, true, false);
 			m_scriptCamera.SetState("Protection", false, true, false);
-			// Runs only on the owner after the RPC has re-enabled regeneration, so the owner ends
-			// with regeneration off while other clients have it on.
+			// Runs only on the owner after the RPC has re-enabled regeneration: his Life turns it
+			// back on with a fresh timer, so healing waits secondsBeforeHealing after lowering.
 			m_lifeScript.enableRegeneration(false);
 		}
 			

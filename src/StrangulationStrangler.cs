@@ -100,6 +100,7 @@ public class StrangulationStrangler : MonoBehaviour {
 	
 		m_controller.SetState("CustomFreeze", false, true, false);
 		m_cameraControl.SetState("Strangling", false, true, false);
+		m_Life.enableRegeneration(true);
 
 		if(target != null) {
 			target.networkView.RPC("Loosen", target.networkView.owner);
