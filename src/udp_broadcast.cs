@@ -90,6 +90,7 @@ public class udp_broadcast : MonoBehaviour
         Byte[] tmpData;
         try { tmpData = objClient.EndReceive(objResult, ref senderEndpoint); }
         catch (ObjectDisposedException) { return; }
+        catch (SocketException) { return; }
 
         if (tmpData.Length > 0)
         {
